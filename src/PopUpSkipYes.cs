@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class PopUpSkipYes : MonoBehaviour {
+
+	
+	[HideInInspector]
+	public Objectives.Objective ObjectiveTemp;
+	[HideInInspector]
+	public EndLevelScreen els ;
+	[HideInInspector]
+	public PanelObjectiveHandler poh;
+	public PopUpSkipHandler ppsh;
+	
+	void OnClick()
+	{
+		// Not enough gems leaves the popup open and changes nothing.
+		if(MainGameController.Instance.Player.currentGems < ObjectiveTemp.gemToSkip)
+			return;
+		
+		MainGameController.Instance.Player.currentGems -= ObjectiveTemp.gemToSkip;
+	
+		ObjectiveTemp.ObjectiveDoneExecute ();
+		// Pack completion has to be read before UpdateObjectivePack replaces the pack.
+		bool islevelUp = Objectives.ObjectiveManager.Instance.GetCurrentObjectives().CheckObjectivePackIsDone ();
+		Objectives.ObjectiveManager.Instance.UpdateObjectivePack ();
+		
+		// No panel handler means the popup was opened from the end level screen.
+		if(poh == null)
+		{
+			els.updateObectives (islevelUp);
+			els.OnObjectiveSkipped();
+		}
+		else
+		{
+			poh.updateObectives(islevelUp);
+		}
+	
+		ppsh.Finish();
+	}
+}
