@@ -1,7 +1,6 @@
 using UnityEngine;
 using Beldatia.AI;
-using Communicator;
-using HelperClasses;
+using static HelperClasses;
 
 public class Abedzadeh : BaseBrain
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Yumi.AI;
+using Beldatia.AI;
 using System.Collections.Generic;
 
 [System.Serializable]

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Beldatia.AI;
-using Beldatia.AI.Animation;
 
 /// <summary>
 /// Base for pooled enemies the ball runs into; subclasses build the state machine and decide what a

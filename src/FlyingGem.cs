@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 
 using Beldatia.AI;
-using Beldatia.AI.Animation;
 
 /// <summary>
 /// Gem enemy that pays gems on a hit and plays its own sound through the ball's audio sources.

@@ -162,6 +162,14 @@ public static class HelperClasses
         }
     }
 
+    /// <summary>
+    /// Messenger message names; each member's name is the message.
+    /// </summary>
+    public enum GameMessages
+    {
+        BeatKeeper
+    }
+
     public enum Legends
     {
         Midfielder,

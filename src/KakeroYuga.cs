@@ -2,7 +2,7 @@ using UnityEngine;
 using Beldatia.AI;
 
 using System.Linq;
-using HelperClasses;
+using static HelperClasses;
 
 /// <summary>
 /// Collectible that grabs the ball on contact and keeps it running while the player taps to refill

@@ -2,7 +2,7 @@ using UnityEngine;
 using Beldatia.AI;
 
 using System.Linq;
-using HelperClasses;
+using static HelperClasses;
 
 /// <summary>
 /// Collectible that carries the ball along the ground for `duration` seconds, then releases it with

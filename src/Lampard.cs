@@ -2,7 +2,7 @@ using UnityEngine;
 using Beldatia.AI;
 
 using System.Linq;
-using HelperClasses;
+using static HelperClasses;
 
 /// <summary>
 /// Collectible that slows time to 0.1 on hit; swipes charge shot power, and after `duration` the

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 
 using Beldatia.AI;
-using Beldatia.AI.Animation;
 
 
 

@@ -225,8 +225,8 @@ public class ObjectivePack
 		MainGameController.Instance.Player.AddGold (Gold);
 		MainGameController.Instance.Player.TotalXpEarned += Xp;
 		MainGameController.Instance.Player.currentGems += Gem;
-		MainGameController.Instance.Player.consumablesCurrentlyOwned[HelperClasses.Consumables.RocketMan] += Rocket;
-		MainGameController.Instance.Player.consumablesCurrentlyOwned[HelperClasses.Consumables.BigUp] += SlamPotion;
+		MainGameController.Instance.Player.consumablesCurrentlyOwned[HelperClasses.Consumables.rocket] += Rocket;
+		MainGameController.Instance.Player.consumablesCurrentlyOwned[HelperClasses.Consumables.slamPotion] += SlamPotion;
 
 		SaveLoadManager.SavePlayerStats ();
 		SaveLoadManager.SavePlayerParams ();

@@ -4,7 +4,7 @@ public class PopUpSkipYes : MonoBehaviour {
 
 	
 	[HideInInspector]
-	public Objectives.Objective ObjectiveTemp;
+	public Objective ObjectiveTemp;
 	[HideInInspector]
 	public EndLevelScreen els ;
 	[HideInInspector]
@@ -21,8 +21,8 @@ public class PopUpSkipYes : MonoBehaviour {
 	
 		ObjectiveTemp.ObjectiveDoneExecute ();
 		// Pack completion has to be read before UpdateObjectivePack replaces the pack.
-		bool islevelUp = Objectives.ObjectiveManager.Instance.GetCurrentObjectives().CheckObjectivePackIsDone ();
-		Objectives.ObjectiveManager.Instance.UpdateObjectivePack ();
+		bool islevelUp = ObjectiveManager.Instance.GetCurrentObjectives().CheckObjectivePackIsDone ();
+		ObjectiveManager.Instance.UpdateObjectivePack ();
 		
 		// No panel handler means the popup was opened from the end level screen.
 		if(poh == null)

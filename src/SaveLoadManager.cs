@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using HelperClasses;
+using static HelperClasses;
 
 public static class SaveLoadManager 
 {

@@ -1,6 +1,6 @@
 #region
 
-using HelperClasses;
+using static HelperClasses;
 using UnityEngine;
 
 #endregion

@@ -1,0 +1,137 @@
+using UnityEngine;
+using Beldatia.AI;
+
+/// <summary>
+/// The player's footballer (tagged PLAYER_AVATAR). It shoots the ball at launch, then on RUN runs
+/// after the ball; when it reaches the ball the goalkeeper challenge starts.
+/// </summary>
+public class PlayerAvatar : BaseBrain
+{
+	public float Speed;
+	public float runAcceleration = 300f;
+	public float maxRunSpeed = 1500f;
+	public float headStartRunTime = 0.5f;
+	[HideInInspector]
+	public GoalKeeperManager goalKeeperManager;
+
+	BallMovement ball;
+
+	void Start()
+	{
+		base.Start();
+		ball = GameObject.FindGameObjectWithTag("Player").GetComponent<BallMovement>();
+
+		State idle = new Idle();
+		idle.SetOwner(this);
+		State run = new Run();
+		run.SetOwner(this);
+		State shoot = new Shoot();
+		shoot.SetOwner(this);
+		State runForHeadStart = new RunForHeadStart();
+		runForHeadStart.SetOwner(this);
+		State volley = new Volley();
+		volley.SetOwner(this);
+
+		idle.AddTransition(run, "RUN");
+		idle.AddTransition(shoot, "SHOOT");
+		idle.AddTransition(runForHeadStart, "HEADSTART_ACTIVATED");
+		run.AddTransition(volley, "VOLLEY");
+		run.AddTransition(shoot, "SHOOT");
+		run.AddTransition(idle, "IDLE");
+		volley.AddTransition(shoot, "SHOOT");
+		volley.AddTransition(idle, "IDLE");
+		volley.AddTransition(run, "RUN");
+		shoot.AddTransition(idle, "IDLE");
+		shoot.AddTransition(run, "RUN");
+		runForHeadStart.AddTransition(idle, "IDLE");
+
+		m_stateMachine.AddState(idle);
+		m_stateMachine.AddState(run);
+		m_stateMachine.AddState(shoot);
+		m_stateMachine.AddState(runForHeadStart);
+		m_stateMachine.AddState(volley);
+		m_stateMachine.Init(idle);
+	}
+
+	void Update()
+	{
+		base.Update();
+	}
+
+	public bool IsActiveState(HelperClasses.playerAvatarStates state)
+	{
+		if (m_stateMachine != null)
+		{
+			return m_stateMachine.IsActiveState(m_stateMachine.GetStateByName(state.ToString()));
+		}
+		return false;
+	}
+
+	public void Hide()
+	{
+		foreach (Renderer r in GetComponentsInChildren<Renderer>(true))
+			r.enabled = false;
+	}
+
+	public void Show()
+	{
+		foreach (Renderer r in GetComponentsInChildren<Renderer>(true))
+			r.enabled = true;
+	}
+
+	class Idle : Initial
+	{
+	}
+
+	class Run : State
+	{
+		PlayerAvatar avatar;
+
+		public override void Enter()
+		{
+			base.Enter();
+			avatar = (PlayerAvatar)mOwner;
+		}
+
+		public override void Update()
+		{
+			avatar.Speed = Mathf.Min(avatar.Speed + avatar.runAcceleration * Time.deltaTime, avatar.maxRunSpeed);
+			avatar.transform.position += new Vector3(avatar.Speed * Time.deltaTime, 0, 0);
+			// Reaching the ball starts the keeper's challenge.
+			if (avatar.transform.position.x >= avatar.ball.transform.position.x && avatar.goalKeeperManager != null)
+			{
+				avatar.goalKeeperManager.PushEvent("INIT");
+				PushEvent("VOLLEY");
+			}
+		}
+	}
+
+	class Volley : State
+	{
+	}
+
+	class Shoot : State
+	{
+		public override void Enter()
+		{
+			base.Enter();
+			((PlayerAvatar)mOwner).Speed = 0;
+		}
+	}
+
+	/// <summary>
+	/// A short run up, then the ball is told to bring the head-start legend.
+	/// </summary>
+	class RunForHeadStart : State
+	{
+		public override void Update()
+		{
+			PlayerAvatar avatar = (PlayerAvatar)mOwner;
+			if (Time.timeSinceLevelLoad - mStartTime > avatar.headStartRunTime)
+			{
+				avatar.ball.PushEvent("SPAWN_MAHDAVIKIA");
+				PushEvent("IDLE");
+			}
+		}
+	}
+}

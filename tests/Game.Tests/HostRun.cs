@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using Host;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>Starts the host on a new data folder and keeps what the game writes to the console.</summary>
+	public sealed class HostRun : IDisposable
+	{
+		public readonly string Data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		readonly StringWriter console = new StringWriter();
+		readonly TextWriter original = Console.Out;
+		public GameHost Host;
+
+		public HostRun(string prefs = null, int seed = 0, string leaderboard = null)
+		{
+			Directory.CreateDirectory(Data);
+			if (prefs != null) File.WriteAllText(Path.Combine(Data, "PlayerPrefs.txt"), prefs);
+			Console.SetOut(console);
+			Host = new GameHost(Data, seed, leaderboard);
+		}
+
+		public string Log { get { return console.ToString(); } }
+
+		public string Run(params string[] lines)
+		{
+			string output = "";
+			foreach (var line in lines) output += Host.Run(line) + "\n";
+			return output;
+		}
+
+		/// <summary>A start of the game again on the same data folder.</summary>
+		public void Restart(int seed = 0) { Host.Run("quit"); Host = new GameHost(Data, seed); }
+
+		public void Dispose()
+		{
+			Console.SetOut(original);
+			try { Directory.Delete(Data, true); } catch (IOException) { }
+		}
+	}
+}
