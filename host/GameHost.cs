@@ -89,7 +89,9 @@ namespace Host
 					{
 						var input = go.GetComponent<UIInput>();
 						if (input == null) return arg(1) + " has no UIInput";
-						input.text = words.Length > 2 ? words[2] : "";
+						// The text is the rest of the line, spaces and all.
+						int start = line.IndexOf(arg(1), line.IndexOf("type", StringComparison.Ordinal) + 4, StringComparison.Ordinal) + arg(1).Length + 1;
+						input.text = start < line.Length ? line.Substring(start) : "";
 						return "";
 					});
 				case "select":

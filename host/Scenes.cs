@@ -14,9 +14,9 @@ namespace Host
 		public static void Register(GameHost host)
 		{
 			Runtime.Scenes[0] = Boot;
-			Runtime.Scenes[1] = Camera;
-			Runtime.Scenes[2] = Camera;
-			Runtime.Scenes[3] = Camera;
+			Runtime.Scenes[1] = SideChoice;
+			Runtime.Scenes[2] = MainMenu;
+			Runtime.Scenes[3] = MainMenu;
 			Runtime.Scenes[4] = Camera;
 		}
 
@@ -30,6 +30,23 @@ namespace Host
 		}
 
 		static AudioClip Clip(string name) { return new AudioClip { name = name }; }
+
+		/// <summary>A tappable widget: a collider for NGUI's tap and a sprite.</summary>
+		public static GameObject Button(string name, Transform parent, string sprite = null)
+		{
+			var go = Make(name, parent);
+			go.AddComponent<BoxCollider>();
+			go.AddComponent<UISprite>().spriteName = sprite ?? name.ToLowerInvariant();
+			return go;
+		}
+
+		public static T Widget<T>(string name, Transform parent) where T : UIWidget
+		{
+			return Make(name, parent).AddComponent<T>();
+		}
+
+		/// <summary>An atlas is art kept outside the scene, as a prefab.</summary>
+		static UIAtlas Atlas(string name) { return Runtime.MakePrefab(new GameObject(name)).AddComponent<UIAtlas>(); }
 
 		/// <summary>The camera whose AudioSource plays the music.</summary>
 		static void Camera()
@@ -59,6 +76,128 @@ namespace Host
 				{ Gold = 100 * (i + 1), Xp = 50 * (i + 1), Gem = 1 + i / 2, Rocket = i % 2, SlamPotion = 1 - i % 2 }).ToList();
 			manager.recycableStartIndex = 3;
 			root.AddComponent<DefenderTextureManager>();
+			Make("TutorialController").AddComponent<TutorialController>();
+		}
+
+		/// <summary>Scene 1: the red and blue buttons, the confirmation and the name entry.</summary>
+		static void SideChoice()
+		{
+			Camera();
+			var ui = Make("UI Root");
+			ui.AddComponent<UIRoot>();
+			var red = Button("Red", ui.transform);
+			var blue = Button("Blue", ui.transform);
+
+			var confirm = Make("ConfirmationPanel", ui.transform).AddComponent<ConfirmationPanel>();
+			confirm.colliders = new List<BoxCollider> { red.GetComponent<BoxCollider>(), blue.GetComponent<BoxCollider>() };
+			confirm.texture = Widget<UITexture>("Back", confirm.transform);
+
+			var names = Make("NameInputPanel", ui.transform).AddComponent<NameInputPanel>();
+			names.texture = Widget<UITexture>("Back", names.transform);
+			names.label = Widget<UILabel>("Label", names.transform);
+			names.labelDesc = new[] { "نام خود را وارد کنید", "این نام در جدول امتیازها دیده می شود" };
+			var input = Make("Input", names.transform).AddComponent<UIInput>();
+			Button("OK", names.transform).AddComponent<NameInputButton>().input = input;
+
+			foreach (var side in new[] { red, blue })
+			{
+				var script = side.AddComponent<GameVersionButtonScript>();
+				script.relatedGameVersion = side == red ? HelperClasses.GameVersions.Perspolis : HelperClasses.GameVersions.Esteghlal;
+				script.confirmPanel = confirm;
+			}
+			foreach (var answer in new[] { PopUpButtonScript.YesNoButton.Yes, PopUpButtonScript.YesNoButton.No })
+			{
+				var popUp = Button(answer.ToString(), confirm.transform).AddComponent<PopUpButtonScript>();
+				popUp.yesNoButton = answer;
+				popUp.confirmationPanel = confirm;
+				popUp.nameInputPanel = names;
+			}
+			confirm.gameObject.SetActive(false);
+			names.gameObject.SetActive(false);
+		}
+
+		/// <summary>Scenes 2 and 3: the red and the blue main menu, with settings and language.</summary>
+		static void MainMenu()
+		{
+			Camera();
+			var blueAtlas = Atlas("BlueAtlas");
+			var localization = Make("Localization").AddComponent<Localization>();
+			localization.languages = new[] { new TextAsset { name = "Persian" }, new TextAsset { name = "English" } };
+			localization.startingLanguage = "Persian";
+
+			var menu = Make("Menu");
+			menu.AddComponent<UIRoot>();
+			var loading = Widget<UISprite>("Loading", menu.transform);
+			loading.spriteName = "loading";
+			Make("Exit", menu.transform).AddComponent<ApplicationExit>().loading = loading;
+			Button("Play", menu.transform).AddComponent<PlayButton>().loading = loading;
+			Button("PlayGame", menu.transform).AddComponent<MenuButton>().Command = MenuButton.MenuButtonCommands.PlayGame;
+			Button("GoToMainMenu", menu.transform).AddComponent<MenuButton>().Command = MenuButton.MenuButtonCommands.GoToMainMenu;
+			Button("ButtonReset", menu.transform).AddComponent<ButtonReset>();
+			var title = Widget<UILabel>("Title", menu.transform).gameObject.AddComponent<FarsiTextAssigner>();
+			title._text = "شوت";
+
+			var language = Make("Language", menu.transform);
+			language.AddComponent<UIPopupList>();
+			language.AddComponent<LanguageSelection>();
+
+			var help = Make("HelpPanel", menu.transform);
+			Widget<UILabel>("Text", help.transform).gameObject.AddComponent<FarsiTextAssigner>()._text = "برای شوت بزنید";
+			var openHelp = Button("Help", menu.transform).AddComponent<UIButtonActivate>();
+			openHelp.target = help;
+			var closeHelp = Button("Close", help.transform).AddComponent<UIButtonActivate>();
+			closeHelp.target = help;
+			closeHelp.state = false;
+
+			var logo = Make("Logo", menu.transform);
+			logo.AddComponent<tk2dSprite>().SetSprite("logo");
+			logo.AddComponent<tk2dDemoButtonController>();
+			logo.AddComponent<tk2dDemoReloadController>();
+
+			var credits = Make("CreditsPanel", menu.transform);
+			credits.AddComponent<UIPanel>();
+			credits.AddComponent<BoxCollider>();
+			credits.AddComponent<CreditsPanel>();
+			Widget<UILabel>("Names", credits.transform).text = "Credits";
+
+			var reset = Make("ResetPopUpPanel", menu.transform);
+			reset.AddComponent<UIPanel>();
+			reset.AddComponent<ResetPopUpPanel>().texture = Widget<UITexture>("Back", reset.transform);
+			foreach (var answer in new[] { ResetPopUpButton.YesNoButton.Yes, ResetPopUpButton.YesNoButton.No })
+			{
+				var button = Button(answer.ToString(), reset.transform).AddComponent<ResetPopUpButton>();
+				button.yesNoButton = answer;
+				button.resetPopUpPanel = reset;
+			}
+
+			var settings = Make("SettingsPanel", menu.transform);
+			var panel = settings.AddComponent<SettingsPanel>();
+			panel.back = Widget<UITexture>("Back", settings.transform);
+			panel.blueAtlas = blueAtlas;
+			panel.creditsPanel = credits.GetComponent<UIPanel>();
+			panel.popUpPanel = reset.GetComponent<UIPanel>();
+			foreach (var name in new[] { "Close", "Credits", "Mute", "Reset" })
+			{
+				var sub = Make(name, settings.transform);
+				sub.AddComponent<BoxCollider>();
+				sub.AddComponent<UISlicedSprite>().spriteName = name == "Mute" ? (PlayerPrefs.HasKey("mute") ? "sound_off" : "sound_on") : name.ToLowerInvariant();
+				sub.AddComponent<SubSettingButton>().Panel = settings;
+			}
+			panel.mute = settings.transform.FindChild("Mute").GetComponent<UISlicedSprite>();
+			panel.close = settings.transform.FindChild("Close").GetComponent<UISlicedSprite>();
+
+			var settingsButton = Make("Settings", menu.transform);
+			settingsButton.AddComponent<BoxCollider>();
+			Widget<UISlicedSprite>("Sprite", settingsButton.transform).spriteName = "settings";
+			var sb = settingsButton.AddComponent<SettingsButton>();
+			sb.SettingsPanel = settings;
+			sb.blueAtlas = blueAtlas;
+
+			loading.gameObject.SetActive(false);
+			help.SetActive(false);
+			credits.SetActive(false);
+			reset.SetActive(false);
+			settings.SetActive(false);
 		}
 
 		static T Obj<T>(T o, int id, string description, int xp = 20, int gemToSkip = 2) where T : Objective
