@@ -3,13 +3,13 @@ using Beldatia.AI;
 
 /// <summary>
 /// The player's footballer (tagged PLAYER_AVATAR). It shoots the ball at launch, then on RUN runs
-/// after the ball; when it reaches the ball the goalkeeper challenge starts.
+/// to the ball from where it stands; when it reaches the ball the goalkeeper challenge starts.
 /// </summary>
 public class PlayerAvatar : BaseBrain
 {
 	public float Speed;
 	public float runAcceleration = 300f;
-	public float maxRunSpeed = 1500f;
+	public float maxRunSpeed = 900f;
 	public float headStartRunTime = 0.5f;
 	[HideInInspector]
 	public GoalKeeperManager goalKeeperManager;
@@ -96,9 +96,11 @@ public class PlayerAvatar : BaseBrain
 		public override void Update()
 		{
 			avatar.Speed = Mathf.Min(avatar.Speed + avatar.runAcceleration * Time.deltaTime, avatar.maxRunSpeed);
-			avatar.transform.position += new Vector3(avatar.Speed * Time.deltaTime, 0, 0);
+			float gap = avatar.ball.transform.position.x - avatar.transform.position.x;
+			float step = avatar.Speed * Time.deltaTime;
+			avatar.transform.position += new Vector3(Mathf.Clamp(gap, -step, step), 0, 0);
 			// Reaching the ball starts the keeper's challenge.
-			if (avatar.transform.position.x >= avatar.ball.transform.position.x && avatar.goalKeeperManager != null)
+			if (Mathf.Abs(gap) <= step && avatar.goalKeeperManager != null)
 			{
 				avatar.goalKeeperManager.PushEvent("INIT");
 				PushEvent("VOLLEY");
