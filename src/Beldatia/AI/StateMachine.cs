@@ -80,11 +80,6 @@ namespace Beldatia.AI
 			return state != null && Chain(activeState).Contains(state);
 		}
 
-		public State GetActiveState()
-		{
-			return activeState;
-		}
-
 		// The state and its parents, innermost first.
 		private static IEnumerable<State> Chain(State state)
 		{

@@ -1,6 +1,5 @@
-// Stand-in for MiniJSON: JSON text to and from Dictionary<string,object>, List<object>, string,
-// long, double, bool and null. The parsing is handed on to System.Text.Json.
-using System.Collections;
+// Stand-in for MiniJSON: JSON text to Dictionary<string,object>, List<object>, string, long,
+// double, bool and null. The parsing is handed on to System.Text.Json.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -32,15 +31,6 @@ namespace MiniJSON
 				case JsonValueKind.False: return false;
 				default: return null;
 			}
-		}
-
-		public static string Serialize(object obj) { return JsonSerializer.Serialize(Plain(obj)); }
-
-		static object Plain(object obj)
-		{
-			if (obj is IDictionary d) return d.Keys.Cast<object>().ToDictionary(k => k.ToString(), k => Plain(d[k]));
-			if (obj is IList l) return l.Cast<object>().Select(Plain).ToList();
-			return obj;
 		}
 	}
 }

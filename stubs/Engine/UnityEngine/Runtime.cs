@@ -23,14 +23,13 @@ namespace UnityEngine
 		/// <summary>One builder a scene number; each creates that scene's objects.</summary>
 		public static readonly Dictionary<int, Action> Scenes = new Dictionary<int, Action>();
 		public static bool QuitRequested { get; internal set; }
-		public static int FrameCount { get; private set; }
 
 		/// <summary>Forgets every object and all timing, as a new start of the player.</summary>
 		public static void Reset()
 		{
 			foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); overlaps.Clear(); Scenes.Clear();
-			pendingLevel = -1; QuitRequested = false; FrameCount = 0; building = false;
+			pendingLevel = -1; QuitRequested = false; building = false;
 			Time.Reset(); Input.Reset(); Application.loadedLevel = 0;
 		}
 
@@ -274,7 +273,6 @@ namespace UnityEngine
 				DestroyNow(d.target);
 			}
 			objects.RemoveAll(g => g.destroyed);
-			FrameCount++;
 			if (pendingLevel >= 0)
 			{
 				int level = pendingLevel;

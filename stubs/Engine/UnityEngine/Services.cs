@@ -64,7 +64,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine(message); }
 		public static void LogError(object message) { Console.WriteLine(message); }
 	}
 
@@ -138,7 +137,6 @@ namespace UnityEngine
 		static InputFrame current = new InputFrame();
 
 		public static void Enqueue(InputFrame frame) { queue.Enqueue(frame); }
-		public static int Pending { get { return queue.Count; } }
 		internal static void Reset() { queue.Clear(); current = new InputFrame(); }
 		internal static void BeginFrame() { current = queue.Count > 0 ? queue.Dequeue() : new InputFrame(); }
 
@@ -218,7 +216,6 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Class)]
