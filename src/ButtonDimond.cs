@@ -1,40 +1,9 @@
-using UnityEngine;
-using ArabicSupport;
-
 /// <summary>
-/// The item popup's buy-with-gems button: it shows its price, and a disabled one takes no clicks.
+/// The item popup's buy-with-gems button.
 /// </summary>
-public class ButtonDimond : MonoBehaviour
+public class ButtonDimond : ItemPopUpButton
 {
-	public ItemPopUp itemPopUp;
-	public AudioClip buySound;
-
-	private int price_;
-	private bool isEnabled_ = true;
-
-	public int Price
-	{
-		get { return price_; }
-		set
-		{
-			price_ = value;
-			GetComponentInChildren<UILabel>().text = ArabicFixer.Fix(value.ToString());
-		}
-	}
-
-	public bool IsEnabled
-	{
-		get { return isEnabled_; }
-		// Disabling also turns off the collider, so a disabled button gets no clicks.
-		set
-		{
-			isEnabled_ = value;
-			GetComponent<UIButton>().UpdateColor(value, true);
-			GetComponent<BoxCollider>().enabled = value;
-		}
-	}
-
-	void OnClick()
+	protected override void OnClick()
 	{
 		itemPopUp.buyItemByDimond(Price, buySound);
 	}
