@@ -179,6 +179,9 @@ namespace Host
 				var ballState = Enum.GetValues(typeof(HelperClasses.BallStates)).Cast<HelperClasses.BallStates>()
 					.Where(s => ball.IsActiveState(s)).Select(s => s.ToString()).LastOrDefault();
 				sb.AppendLine("ball: " + ballState);
+				var keeper = Enum.GetValues(typeof(HelperClasses.GoalKeeperStates)).Cast<HelperClasses.GoalKeeperStates>()
+					.Where(s => ball.goalKeeperManager != null && ball.goalKeeperManager.IsActiveState(s)).Select(s => s.ToString()).LastOrDefault();
+				sb.AppendLine("keeper: " + keeper);
 			}
 			if (mgc != null && mgc.Player != null)
 			{

@@ -10,16 +10,66 @@ namespace Host
 	/// backgrounds, the spawner with the goalkeeper manager, and the pools. Tuning values are plain
 	/// where the real ones are unknown.
 	/// </summary>
+	/// <summary>
+	/// Where the keeper's art and the face-off screen had their animation events go: to the keeper
+	/// manager's PushEvent.
+	/// </summary>
+	public class KeeperAnimationEvents : MonoBehaviour
+	{
+		public GoalKeeperManager manager;
+		void PushEvent(string evt) { manager.PushEvent(evt); }
+	}
+
 	public static class PlayScene
 	{
 		static AudioClip Clip(string name) { return new AudioClip { name = name }; }
 		static UIAtlas Atlas(string name) { return Runtime.MakePrefab(new GameObject(name)).AddComponent<UIAtlas>(); }
 
-		static GameObject Panel(string name, Transform parent, params string[] children)
+		static GameObject Panel(string name, Transform parent, params string[] children) { return Panel(name, parent, true, children); }
+
+		static GameObject Panel(string name, Transform parent, bool active, params string[] children)
 		{
-			var go = Make(name, parent);
+			var go = Make(name, parent, active: active);
 			foreach (var child in children) Widget<UISprite>(child, go.transform).spriteName = child;
 			return go;
+		}
+
+		static List<float> Levels(float first, float step) { return Enumerable.Range(0, 12).Select(i => first + step * i).ToList(); }
+
+		/// <summary>
+		/// The art's legacy clips: blank, of a plain length, each with its animation event at its end
+		/// sent to PushEvent as Unity sends animation events.
+		/// </summary>
+		public static Animation Clips(GameObject go, params (string name, float length, string evt)[] clips)
+		{
+			var animation = go.AddComponent<Animation>();
+			foreach (var (name, length, evt) in clips)
+			{
+				var clip = new AnimationClip { length = length };
+				if (evt != null) clip.AddEvent(new AnimationEvent { time = length, functionName = "PushEvent", stringParameter = evt });
+				animation.AddClip(clip, name);
+			}
+			return animation;
+		}
+
+		/// <summary>A pooled enemy: a trigger box, two audio sources, a body and its clips.</summary>
+		static T Enemy<T>(string name, HelperClasses.DefenderTypes type) where T : Defender
+		{
+			var go = Runtime.MakePrefab(new GameObject(name));
+			go.AddComponent<BoxCollider>().size = new Vector3(40, 90, 40);
+			go.AddComponent<AudioSource>();
+			go.AddComponent<AudioSource>();
+			Make("Body", go.transform).AddComponent<SkinnedMeshRenderer>();
+			Clips(go, ("run_copy", 1, null), ("hit_copy", 0.5f, "ANIM_END"), ("hit2_copy", 0.5f, "ANIM_END"));
+			var enemy = go.AddComponent<T>();
+			enemy.defenderType = type;
+			enemy.poolName = name;
+			enemy.speedReductionOnHit = Levels(60, -5);
+			enemy.yOnlySpeedBonus = Levels(40, 5);
+			enemy.goldToDrop = 5;
+			enemy.SlamFillAmount = 0.25f;
+			enemy.hitSFXs = new List<AudioClip> { Clip("hit") };
+			return enemy;
 		}
 
 		public static BallParams BallTuning()
@@ -30,10 +80,11 @@ namespace Host
 				RiseAngle = 45,
 				Gravity = 600,
 				SlamSpeed = 900,
-				SlamYOnlySpeedBoost = 300,
-				SlamHorizontalSpeedBoost = 100,
+				SlamYOnlySpeedBoost = 50,
+				SlamHorizontalSpeedBoost = 50,
+				YAmountToStopRising = 1200,
 				GroundYPosition = 0,
-				MaxBallHeight = 900,
+				MaxBallHeight = 1500,
 				SpeedReductionOnHitGround = Enumerable.Range(0, 12).Select(i => 0.3f - 0.015f * i).ToList(),
 				YOnlySpeedBoostOnHitGround = Enumerable.Range(0, 12).Select(i => 10f * i).ToList(),
 				launchSpeedBoost = Enumerable.Range(0, 12).Select(i => 1f + 0.05f * i).ToList(),
@@ -84,8 +135,9 @@ namespace Host
 
 			var avatar = Make("PlayerAvatar", tag: "PLAYER_AVATAR");
 			avatar.transform.position = new Vector3(-90, -6, 0);
-			avatar.AddComponent<PlayerAvatar>();
+			avatar.AddComponent<PlayerAvatar>().maxRunSpeed = 600;
 			Make("Body", avatar.transform).AddComponent<SkinnedMeshRenderer>();
+			Clips(avatar, ("shoot", 0.5f, "ANIM_BALL_SHOT"));
 
 			// The NGUI layer, with the parts UIManager shows and hides.
 			var ui = Make("UI Root", tag: "UIMANAGER");
@@ -99,6 +151,9 @@ namespace Host
 			manager.LampardUI = Panel("LampardUI", ui.transform);
 			manager.lampardUIAnimator = manager.LampardUI.AddComponent<tk2dSpriteAnimator>();
 			manager.ColorWipeUI = Panel("ColorWipeUI", ui.transform);
+			var splash = manager.ColorWipeUI.AddComponent<ColorBucketUI>();
+			splash.splashTexturesCount = 5;
+			splash.textures = Enumerable.Range(1, 5).Select(i => Widget<UITexture>("Splash" + i, manager.ColorWipeUI.transform)).ToArray();
 
 			manager.LaunchBar = Panel("LaunchBar", ui.transform);
 			var gauge = manager.LaunchBar.AddComponent<LaunchGaugeController>();
@@ -106,7 +161,7 @@ namespace Host
 			gauge.gauge.spriteName = "gauge";
 			ball.launchGauge = gauge;
 
-			manager.HeadStartMenu = Panel("HeadStartMenu", ui.transform);
+			manager.HeadStartMenu = Panel("HeadStartMenu", ui.transform, false);
 			manager.MFButton = Widget<UISprite>("Midfielder", manager.HeadStartMenu.transform);
 
 			manager.HUD = Panel("HUD", ui.transform);
@@ -141,34 +196,40 @@ namespace Host
 			slamUI.slamObject = slamIcon;
 			ball.slamManager = slamUI;
 
-			manager.PauseMenu = Panel("PauseMenu", ui.transform);
+			manager.PauseMenu = Panel("PauseMenu", ui.transform, false);
 			manager.PauseContinueBtn = Button("Resume", manager.PauseMenu.transform).AddComponent<UISlicedSprite>();
 			manager.PauseContinueBtn.gameObject.AddComponent<ResumeButton>();
 			manager.PauseMenuBtn = Button("BackToMenu", manager.PauseMenu.transform).AddComponent<UISlicedSprite>();
 			manager.PauseMenuBtn.gameObject.AddComponent<BackToMenuButton>();
 
-			manager.ReviveMenu = Panel("ReviveMenu", ui.transform);
+			manager.ReviveMenu = Panel("ReviveMenu", ui.transform, false);
 			var useGem = Button("ButtonUseGem", manager.ReviveMenu.transform);
 			Widget<UILabel>("TextLabel", useGem.transform);
 			manager.GKGemBtn = useGem.AddComponent<UISlicedSprite>();
 			manager.GKEndBtn = Button("ButtonEnd", manager.ReviveMenu.transform).AddComponent<UISlicedSprite>();
 
-			manager.KeeperFaceOffScreen = Panel("KeeperFaceOff", ui.transform);
+			manager.KeeperFaceOffScreen = Panel("KeeperFaceOff", ui.transform, false);
 			manager.GK = Widget<UISprite>("GK", manager.KeeperFaceOffScreen.transform);
 			manager.GKLeftBanner = Widget<UISprite>("LeftBanner", manager.KeeperFaceOffScreen.transform);
 			manager.GKButton = Widget<UISprite>("GKButton", manager.KeeperFaceOffScreen.transform);
 			manager.STButton = Widget<UISlicedSprite>("STButton", manager.KeeperFaceOffScreen.transform);
-			manager.MahdavikiaShowOff = Panel("MahdavikiaShowOff", ui.transform);
+			var faceoff = manager.KeeperFaceOffScreen.AddComponent<FaceoffComponent>();
+			faceoff.PlayerHead = Widget<UISprite>("PlayerHead", manager.KeeperFaceOffScreen.transform);
+			faceoff.LeftBanner = manager.GKLeftBanner;
+			faceoff.RightBanner = Widget<UISprite>("RightBanner", manager.KeeperFaceOffScreen.transform);
+			faceoff.GoalKeeperHead = manager.GK;
+			Clips(manager.KeeperFaceOffScreen, ("FaceoffAnimationa", 2, "FACEOFF_ANIM_END"));
+			manager.MahdavikiaShowOff = Panel("MahdavikiaShowOff", ui.transform, false);
 			manager.MahdavikiaShowOff.AddComponent<Animation>();
 			manager.Midfielder = Widget<UISprite>("Midfielder", manager.MahdavikiaShowOff.transform);
 			manager.MFLeftBanner = Widget<UISprite>("LeftBanner", manager.MahdavikiaShowOff.transform);
-			manager.AbedzadehShowOff = Panel("AbedzadehShowOff", ui.transform);
+			manager.AbedzadehShowOff = Panel("AbedzadehShowOff", ui.transform, false);
 			manager.AbedzadehShowOff.AddComponent<Animation>();
-			manager.FlashObject = Panel("Flash", ui.transform);
-			manager.ObjectiveMenu = Panel("ObjectiveMenu", ui.transform);
-			manager.ShopMenu = Panel("ShopMenu", ui.transform);
+			manager.FlashObject = Panel("Flash", ui.transform, false);
+			manager.ObjectiveMenu = Panel("ObjectiveMenu", ui.transform, false);
+			manager.ShopMenu = Panel("ShopMenu", ui.transform, false);
 			manager.ShopPanel = Panel("ShopPanel", manager.ShopMenu.transform);
-			manager.LeaderBoardPanel = Panel("LeaderBoardPanel", ui.transform);
+			manager.LeaderBoardPanel = Panel("LeaderBoardPanel", ui.transform, false);
 
 			var back = Make("UIBackground", tag: "UIBACKGROUND").AddComponent<UIBackManager>();
 			back.themes = Enumerable.Range(0, 3).Select(i => Make("Theme" + i, back.transform)).ToList();
@@ -180,7 +241,13 @@ namespace Host
 			var spawnerObject = Make("Spawner", tag: "SPAWNER");
 			var keeperObject = Make("GoalKeeper", spawnerObject.transform);
 			keeperObject.AddComponent<AudioSource>();
+			Make("Body", keeperObject.transform).AddComponent<SkinnedMeshRenderer>();
+			keeperObject.AddComponent<tk2dSpriteAnimator>();
+			Clips(keeperObject, ("jumpIdle_copy", 0.5f, null), ("catchBall_begin_copy", 0.5f, "ANIMATION_START_PRESSURE"), ("catchBall_idle_copy", 0.5f, null),
+				("catchBall_fail_copy", 1, "KEEPER_ANIM_END"), ("catchBall_landing_copy", 0.5f, "ANIMATION_LAND_END"), ("catchBall_winnerGesture_copy", 1, null));
 			var keepers = spawnerObject.AddComponent<GoalKeeperManager>();
+			keeperObject.AddComponent<KeeperAnimationEvents>().manager = keepers;
+			manager.KeeperFaceOffScreen.AddComponent<KeeperAnimationEvents>().manager = keepers;
 			keepers.goalKeeper = keeperObject;
 			keepers.playerAvatar = avatar.GetComponent<PlayerAvatar>();
 			keepers.goalKeepers = Enumerable.Range(1, 8).Select(i => new GoalKeeperParams
@@ -197,13 +264,6 @@ namespace Host
 			spawn.totalDefenderCount = 6;
 			spawn.rightSpawner = new Spawner();
 			spawn.leftSpawner = new Spawner();
-			foreach (var side in new[] { spawn.rightSpawner, spawn.leftSpawner })
-			{
-				side.defenders = new List<DefenderSpawnerData>();
-				side.specials = new List<SpecialSpawnerData>();
-				side.player = avatar.GetComponent<PlayerAvatar>();
-			}
-
 			var pools = Make("PoolManager").AddComponent<PoolManager>();
 			var coin = Runtime.MakePrefab(new GameObject("Coin"));
 			coin.AddComponent<tk2dSpriteAnimator>();
@@ -215,6 +275,36 @@ namespace Host
 				new PoolManager.Pool { poolName = "COIN", prefab = coin, initialCount = 10 },
 				new PoolManager.Pool { poolName = "HIT_SMOKE", prefab = smoke, initialCount = 4 },
 			};
+
+			// The enemies: a runner, a flying gem and a colour bucket, each with its pool.
+			var runner = Enemy<NormalDefender>("Defender", HelperClasses.DefenderTypes.Normal);
+			var gem = Enemy<FlyingGem>("FlyingGem", HelperClasses.DefenderTypes.FlyingGem);
+			gem.gameObject.AddComponent<tk2dSpriteAnimator>();
+			var bucket = Enemy<ColorBucket>("ColorBucket", HelperClasses.DefenderTypes.ColorBucket);
+			bucket.bucketAudio = new ColorBucketSounds { shelep = Clip("shelep"), swipeRaft = Clip("swipeRaft"), swipeBargasht = new[] { Clip("swipeBargasht") } };
+			bucket.swipesNeededToAdvance = 2;
+			foreach (var enemy in new Defender[] { runner, gem, bucket })
+				pools.pools.Add(new PoolManager.Pool { poolName = enemy.poolName, prefab = enemy.gameObject, initialCount = 3 });
+			var worlds = Enumerable.Range(0, 9).ToList();
+			foreach (var side in new[] { spawn.rightSpawner, spawn.leftSpawner })
+			{
+				side.defenders = new List<DefenderSpawnerData>
+				{
+					new DefenderSpawnerData { prefab = runner.gameObject, spawnChance = Levels(60, 2), minSpeed = -150, maxSpeed = -50, minSpawnNo = 1, maxSpawnNo = 2, AreasToSpawn = worlds },
+					new DefenderSpawnerData { prefab = gem.gameObject, spawnChance = Levels(20, 2), isAirBorn = true, minSpeed = -60, maxSpeed = 0, distanceToUnlock = 3000, AreasToSpawn = worlds },
+					new DefenderSpawnerData { prefab = bucket.gameObject, spawnChance = Levels(15, 1), minSpeed = -100, maxSpeed = -50, distanceToUnlock = 6000, AreasToSpawn = worlds },
+				};
+				side.specials = new List<SpecialSpawnerData>();
+				side.player = avatar.GetComponent<PlayerAvatar>();
+				side.minSpawnX = 900;
+				side.maxSpawnX = 1400;
+				side.minOffsetToDeleteX = 700;
+				side.maxOffsetToDeleteX = 2000;
+			}
+			// From behind, runners overtake the ball.
+			spawn.leftSpawner.defenders = new List<DefenderSpawnerData> { new DefenderSpawnerData { prefab = runner.gameObject, spawnChance = Levels(60, 2), dependantOnBallSpeed = true, minSpeed = 100, maxSpeed = 200, AreasToSpawn = worlds } };
+			spawn.leftSpawner.minSpawnX = -600;
+			spawn.leftSpawner.maxSpawnX = -400;
 		}
 	}
 }

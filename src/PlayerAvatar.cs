@@ -112,12 +112,24 @@ public class PlayerAvatar : BaseBrain
 	{
 	}
 
+	/// <summary>
+	/// The shot's animation; its ANIM_BALL_SHOT event is handed on to the keeper's challenge.
+	/// </summary>
 	class Shoot : State
 	{
 		public override void Enter()
 		{
 			base.Enter();
 			((PlayerAvatar)mOwner).Speed = 0;
+			if (mOwner.GetComponentInChildren<Animation>() != null)
+				mOwner.GetComponentInChildren<Animation>().Play("shoot");
+		}
+
+		public override void Update()
+		{
+			PlayerAvatar avatar = (PlayerAvatar)mOwner;
+			if (m_state_machine.IsEventFired("ANIM_BALL_SHOT") && avatar.goalKeeperManager != null)
+				avatar.goalKeeperManager.PushEvent("ANIM_BALL_SHOT");
 		}
 	}
 

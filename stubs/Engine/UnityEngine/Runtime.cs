@@ -243,15 +243,15 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Runs one frame: triggers, FixedUpdate, Start, Update, coroutines, Invoke, then destroys and a scene load.</summary>
+		/// <summary>Runs one frame: Start, triggers, FixedUpdate, Update, coroutines, Invoke, then destroys and a scene load.</summary>
 		public static void Step()
 		{
 			Time.Advance();
 			Input.BeginFrame();
-			Triggers();
 			var behaviours = SceneObjects().SelectMany(g => g.GetComponents<MonoBehaviour>()).ToList();
-			foreach (var mb in behaviours) if (Live(mb) && mb.started) Send(mb, "FixedUpdate");
 			foreach (var mb in behaviours) if (Live(mb) && !mb.started) { mb.started = true; Send(mb, "Start"); }
+			Triggers();
+			foreach (var mb in behaviours) if (Live(mb) && mb.started) Send(mb, "FixedUpdate");
 			foreach (var mb in behaviours) if (Live(mb) && mb.started) Send(mb, "Update");
 			foreach (var c in coroutines.ToList())
 			{
