@@ -133,6 +133,10 @@ namespace Host
 		/// <summary>An object by its hierarchy path, or by its name where that is unique; active ones first.</summary>
 		public static GameObject Find(string path)
 		{
+			// "PATH#N": the N-th active object of that path, for the tiles a script made from one prefab.
+			int hash = path.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out int n))
+				return Runtime.SceneObjects().Where(g => g.activeInHierarchy && (PathOf(g) == path.Substring(0, hash) || PathOf(g).EndsWith("/" + path.Substring(0, hash)))).Skip(n - 1).FirstOrDefault();
 			var all = Runtime.SceneObjects().ToList();
 			var byPath = all.Where(g => PathOf(g) == path).ToList();
 			if (byPath.Count == 0) byPath = all.Where(g => g.name == path).ToList();

@@ -94,7 +94,7 @@ namespace Host
 			};
 		}
 
-		public static void Build()
+		public static void Build(string leaderboardUrl)
 		{
 			var blueAtlas = Atlas("BlueAtlas");
 
@@ -229,7 +229,7 @@ namespace Host
 			manager.ObjectiveMenu = Panel("ObjectiveMenu", ui.transform, false);
 			manager.ShopMenu = Panel("ShopMenu", ui.transform, false);
 			manager.ShopPanel = Panel("ShopPanel", manager.ShopMenu.transform);
-			manager.LeaderBoardPanel = Panel("LeaderBoardPanel", ui.transform, false);
+			manager.LeaderBoardPanel = Panel("LeaderBoardPanel", ui.transform);
 
 			var back = Make("UIBackground", tag: "UIBACKGROUND").AddComponent<UIBackManager>();
 			back.themes = Enumerable.Range(0, 3).Select(i => Make("Theme" + i, back.transform)).ToList();
@@ -305,6 +305,8 @@ namespace Host
 			spawn.leftSpawner.defenders = new List<DefenderSpawnerData> { new DefenderSpawnerData { prefab = runner.gameObject, spawnChance = Levels(60, 2), dependantOnBallSpeed = true, minSpeed = 100, maxSpeed = 200, AreasToSpawn = worlds } };
 			spawn.leftSpawner.minSpawnX = -600;
 			spawn.leftSpawner.maxSpawnX = -400;
+
+			PlayMenus.Build(manager, blueAtlas, leaderboardUrl);
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace Host
 			Runtime.Scenes[1] = SideChoice;
 			Runtime.Scenes[2] = MainMenu;
 			Runtime.Scenes[3] = MainMenu;
-			Runtime.Scenes[4] = PlayScene.Build;
+			Runtime.Scenes[4] = () => PlayScene.Build(host.LeaderboardUrl);
 		}
 
 		public static GameObject Make(string name, Transform parent = null, string tag = null, bool active = true)

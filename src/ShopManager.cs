@@ -175,7 +175,6 @@ public class ShopManager : MonoBehaviour {
 			ShopItemUI shopItem = tmp.GetComponent<ShopItemUI>();
 			shopItem.ItemImage = itemList[i].itemImageName;
 			shopItem.shopManager = this;
-			shopItem.ItemType = itemType;
 			
 			// The index points into the ShopManager array for itemType, so itemList must be that
 			// same array.
@@ -194,6 +193,7 @@ public class ShopManager : MonoBehaviour {
 		{
 		case HelperClasses.ItemTypes.BallUpgrades:
 			shopItemUI.ballItem = ballUpgrades[index];
+			shopItemUI.ItemType = itemType;
 			// The view state is loaded before CheckLock, so the lock check sees it.
 			shopItemUI.ballItem.viewed = SaveLoadManager.LoadShopItemViews(ballUpgrades[index]);
 			shopItemUI.CheckLock();
@@ -207,6 +207,7 @@ public class ShopManager : MonoBehaviour {
 			break;
 		case HelperClasses.ItemTypes.SpecialUpgrades:
 			shopItemUI.specialItem = specialUpgrades[index];
+			shopItemUI.ItemType = itemType;
 			shopItemUI.specialItem.viewed = SaveLoadManager.LoadShopItemViews(specialUpgrades[index]);
 			shopItemUI.CheckLock();
 			if(unlockedItems != null && unlockedItems.Any(i => i.ItemName == specialUpgrades[index].ItemName))
@@ -217,6 +218,7 @@ public class ShopManager : MonoBehaviour {
 			break;
 		case HelperClasses.ItemTypes.Items:
 			shopItemUI.consumableItem = consumableItems[index];
+			shopItemUI.ItemType = itemType;
 			shopItemUI.consumableItem.viewed = SaveLoadManager.LoadShopItemViews(consumableItems[index]);
 			shopItemUI.CheckLock();
 			if(unlockedItems != null && unlockedItems.Any(i => i.ItemName == consumableItems[index].ItemName))
@@ -229,6 +231,7 @@ public class ShopManager : MonoBehaviour {
 			// Legends get no saved view state, so they are flagged as new every time they are in
 			// unlockedItems.
 			shopItemUI.legendItem = legends[index];
+			shopItemUI.ItemType = itemType;
 			shopItemUI.CheckLock();
 			if(unlockedItems != null && unlockedItems.Any(i => i.ItemName == legends[index].ItemName))
 			{

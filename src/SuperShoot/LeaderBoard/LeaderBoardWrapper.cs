@@ -21,7 +21,7 @@ namespace SuperShoot.LeaderBoard
         private bool _updatingTime;
         public DateTime ServerTime;
 
-        private string ServerURL = "http://scores.example/leaderboardwrapper/";
+        public string ServerURL = "http://scores.example/leaderboardwrapper/";
 
         public LeaderBoardWrapper()
         {
