@@ -34,22 +34,46 @@ namespace Host
 			return go;
 		}
 
+		/// <summary>The "not enough gems" label that fades by itself.</summary>
+		static GameObject NotEnough(Transform parent)
+		{
+			var label = Widget<UILabel>("NotEnough", parent);
+			label.text = "الماس كافي نيست";
+			label.gameObject.AddComponent<NotEnoughLabelFade>();
+			label.gameObject.SetActive(false);
+			return label.gameObject;
+		}
+
 		static List<float> Levels(float first, float step) { return Enumerable.Range(0, 12).Select(i => first + step * i).ToList(); }
 
 		/// <summary>
-		/// The art's legacy clips: blank, of a plain length, each with its animation event at its end
-		/// sent to PushEvent as Unity sends animation events.
+		/// The art's legacy clips: blank, of a plain length, with their animation events ("NAME" at
+		/// the clip's end, "NAME@T" at T seconds) sent to PushEvent as Unity sends animation events.
 		/// </summary>
-		public static Animation Clips(GameObject go, params (string name, float length, string evt)[] clips)
+		public static Animation Clips(GameObject go, params (string name, float length, string events)[] clips)
 		{
 			var animation = go.AddComponent<Animation>();
-			foreach (var (name, length, evt) in clips)
+			foreach (var (name, length, events) in clips)
 			{
 				var clip = new AnimationClip { length = length };
-				if (evt != null) clip.AddEvent(new AnimationEvent { time = length, functionName = "PushEvent", stringParameter = evt });
+				foreach (var evt in (events ?? "").Split(' ', System.StringSplitOptions.RemoveEmptyEntries))
+				{
+					var at = evt.Split('@');
+					clip.AddEvent(new AnimationEvent { time = at.Length > 1 ? float.Parse(at[1], System.Globalization.CultureInfo.InvariantCulture) : length, functionName = "PushEvent", stringParameter = at[0] });
+				}
 				animation.AddClip(clip, name);
 			}
 			return animation;
+		}
+
+		/// <summary>A legend who comes on to shoot: its brain, its clip and the sprite that holds the ball.</summary>
+		static T Legend<T>(string name, string clip, float length, string events) where T : BaseBrain
+		{
+			var go = Runtime.MakePrefab(new GameObject(name));
+			Make("BallSprite", Make("Sprite", go.transform).transform).transform.localPosition = new Vector3(40, 10, 0);
+			Make("Body", go.transform).AddComponent<SkinnedMeshRenderer>();
+			Clips(go, (clip, length, events));
+			return go.AddComponent<T>();
 		}
 
 		/// <summary>A pooled enemy: a trigger box, two audio sources, a body and its clips.</summary>
@@ -114,14 +138,33 @@ namespace Host
 			for (int i = 0; i < 3; i++) ballObject.AddComponent<AudioSource>();
 			var ballShadow = Make("Shadow", ballObject.transform);
 			ballShadow.AddComponent<MeshRenderer>();
-			Make("Sprite", ballObject.transform).AddComponent<tk2dSpriteAnimator>().library = new List<tk2dSpriteAnimationClip>
+			ballObject.AddComponent<tk2dSpriteAnimator>().library = new List<tk2dSpriteAnimationClip>
 			{
 				new tk2dSpriteAnimationClip { name = "Shoot", frames = 6, fps = 12 },
 				new tk2dSpriteAnimationClip { name = "SpinVert", frames = 8, fps = 20, wrapMode = tk2dSpriteAnimationClip.WrapMode.Loop },
 				new tk2dSpriteAnimationClip { name = "SlamLoop", frames = 8, fps = 20, wrapMode = tk2dSpriteAnimationClip.WrapMode.Loop },
 				new tk2dSpriteAnimationClip { name = "Slam", frames = 6, fps = 12 },
 			};
+			Clips(ballShadow, ("BlackBall", 1.5f, null));
 			var ball = ballObject.AddComponent<BallMovement>();
+			var revivers = new[] { Legend<Abedzadeh>("Abedzadeh", "pick_partab_copy", 2, "ANIMATION_SYNC_END@0.8 SHOOT_BALL_ANIM@1 REVIVE_ANIM_END"), Legend<Abedzadeh>("Hejazi", "pick_partab_copy", 2, "ANIMATION_SYNC_END@0.8 SHOOT_BALL_ANIM@1 REVIVE_ANIM_END") };
+			foreach (var reviver in revivers)
+			{
+				reviver.maxLaunchSpeed = 1400;
+				reviver.PerfectLaunchBonus = 100;
+				reviver.AbedzadehLaunchBonusMultiplier = 1;
+			}
+			ball.Abedzadeh = revivers[0].gameObject;
+			ball.Hejazi = revivers[1].gameObject;
+			var shooters = new[] { Legend<Mahdavikia>("Mahdavikia", "shoot_copy", 1, "SHOOT_ANIM_END@0.6 ANIM_END"), Legend<Mahdavikia>("Mansuriyan", "shoot_copy", 1, "SHOOT_ANIM_END@0.6 ANIM_END") };
+			foreach (var shooter in shooters)
+			{
+				shooter.maxLaunchSpeed = 1500;
+				shooter.PerfectLaunchBonus = 200;
+				shooter.AbedzadehLaunchBonusMultiplier = 1;
+			}
+			ball.Mahdavikia = shooters[0].gameObject;
+			ball.Mansuriyan = shooters[1].gameObject;
 			ball.BallParameters = BallTuning();
 			ball.ballAudios = new BallAudioClips { shootSFXs = new List<AudioClip> { Clip("shoot") }, hitGroundSFXs = new List<AudioClip> { Clip("hitGround") }, slamSFX = Clip("slam"), slamHit = Clip("slamHit"), slamError = Clip("slamError") };
 			ball.audioPerfectCannon = Clip("perfectCannon");
@@ -162,7 +205,9 @@ namespace Host
 			ball.launchGauge = gauge;
 
 			manager.HeadStartMenu = Panel("HeadStartMenu", ui.transform, false);
-			manager.MFButton = Widget<UISprite>("Midfielder", manager.HeadStartMenu.transform);
+			var headStart = Button("Midfielder", manager.HeadStartMenu.transform);
+			manager.MFButton = headStart.GetComponent<UISprite>();
+			headStart.AddComponent<ActivateHeadStart>().labelNotEnough = NotEnough(manager.HeadStartMenu.transform);
 
 			manager.HUD = Panel("HUD", ui.transform);
 			var hud = manager.HUD.AddComponent<HUDManager>();
@@ -212,7 +257,10 @@ namespace Host
 			manager.GK = Widget<UISprite>("GK", manager.KeeperFaceOffScreen.transform);
 			manager.GKLeftBanner = Widget<UISprite>("LeftBanner", manager.KeeperFaceOffScreen.transform);
 			manager.GKButton = Widget<UISprite>("GKButton", manager.KeeperFaceOffScreen.transform);
-			manager.STButton = Widget<UISlicedSprite>("STButton", manager.KeeperFaceOffScreen.transform);
+			var striker = Make("STButton", manager.KeeperFaceOffScreen.transform);
+			striker.AddComponent<BoxCollider>();
+			manager.STButton = striker.AddComponent<UISlicedSprite>();
+			striker.AddComponent<ActivateDayi>().labelNotEnough = NotEnough(manager.KeeperFaceOffScreen.transform);
 			var faceoff = manager.KeeperFaceOffScreen.AddComponent<FaceoffComponent>();
 			faceoff.PlayerHead = Widget<UISprite>("PlayerHead", manager.KeeperFaceOffScreen.transform);
 			faceoff.LeftBanner = manager.GKLeftBanner;
@@ -225,7 +273,8 @@ namespace Host
 			manager.MFLeftBanner = Widget<UISprite>("LeftBanner", manager.MahdavikiaShowOff.transform);
 			manager.AbedzadehShowOff = Panel("AbedzadehShowOff", ui.transform, false);
 			manager.AbedzadehShowOff.AddComponent<Animation>();
-			manager.FlashObject = Panel("Flash", ui.transform, false);
+			Widget<UISprite>("Goalkeeper", manager.AbedzadehShowOff.transform).spriteName = "VSGK";
+			manager.FlashObject = Panel("Flash", ui.transform, false, "White");
 			manager.ObjectiveMenu = Panel("ObjectiveMenu", ui.transform, false);
 			manager.ShopMenu = Panel("ShopMenu", ui.transform, false);
 			manager.ShopPanel = Panel("ShopPanel", manager.ShopMenu.transform);
@@ -246,6 +295,8 @@ namespace Host
 			Clips(keeperObject, ("jumpIdle_copy", 0.5f, null), ("catchBall_begin_copy", 0.5f, "ANIMATION_START_PRESSURE"), ("catchBall_idle_copy", 0.5f, null),
 				("catchBall_fail_copy", 1, "KEEPER_ANIM_END"), ("catchBall_landing_copy", 0.5f, "ANIMATION_LAND_END"), ("catchBall_winnerGesture_copy", 1, null));
 			var keepers = spawnerObject.AddComponent<GoalKeeperManager>();
+			keepers.Dayi = Legend<Dayi>("Dayi", "shoot_copy", 1, "ANIM_END").gameObject;
+			keepers.Majidi = Legend<Dayi>("Majidi", "shoot_copy", 1, "ANIM_END").gameObject;
 			keeperObject.AddComponent<KeeperAnimationEvents>().manager = keepers;
 			manager.KeeperFaceOffScreen.AddComponent<KeeperAnimationEvents>().manager = keepers;
 			keepers.goalKeeper = keeperObject;
@@ -257,7 +308,7 @@ namespace Host
 				minSpeedToAutoPass = 1100,
 				speedReduction = Enumerable.Range(0, 12).Select(l => 0.3f - 0.02f * l).ToList(),
 				TapsNeededToFill = 10, minTapsNeededToFill = 5, maxTapsNeededToFill = 15,
-				DecreaseRatio = 0.5f, duration = 3,
+				DecreaseRatio = 0.004f, duration = 3, DayiSpeedBoost = 300,
 			}).ToList();
 			keepers.gkSounds = new GKAudios { spin = Clip("spin"), jump = Clip("jump"), crowd = Clip("crowd"), crowdHappy = Clip("crowdHappy"), Defeated = Clip("defeated"), FaceOff = Clip("faceOff"), shoot = Clip("shoot"), stand = Clip("stand") };
 			var spawn = spawnerObject.AddComponent<SpawnController>();

@@ -10,7 +10,7 @@ public class PlayerAvatar : BaseBrain
 	public float Speed;
 	public float runAcceleration = 300f;
 	public float maxRunSpeed = 900f;
-	public float headStartRunTime = 0.5f;
+	public float headStartRunTime = 2f;
 	[HideInInspector]
 	public GoalKeeperManager goalKeeperManager;
 
@@ -134,15 +134,23 @@ public class PlayerAvatar : BaseBrain
 	}
 
 	/// <summary>
-	/// A short run up, then the ball is told to bring the head-start legend.
+	/// The legend's show-off screen during a short run up, then the ball is told to bring the
+	/// head-start legend.
 	/// </summary>
 	class RunForHeadStart : State
 	{
+		public override void Enter()
+		{
+			base.Enter();
+			GameObject.FindGameObjectWithTag("UIMANAGER").GetComponent<UIManager>().ShowMahdavikiaFaceOff(true);
+		}
+
 		public override void Update()
 		{
 			PlayerAvatar avatar = (PlayerAvatar)mOwner;
 			if (Time.timeSinceLevelLoad - mStartTime > avatar.headStartRunTime)
 			{
+				GameObject.FindGameObjectWithTag("UIMANAGER").GetComponent<UIManager>().ShowMahdavikiaFaceOff(false);
 				avatar.ball.PushEvent("SPAWN_MAHDAVIKIA");
 				PushEvent("IDLE");
 			}
