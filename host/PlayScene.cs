@@ -44,6 +44,8 @@ namespace Host
 			return label.gameObject;
 		}
 
+		static AudioClip[] Sounds(string name, int count) { return Enumerable.Range(1, count).Select(i => Clip(name + i)).ToArray(); }
+
 		static List<float> Levels(float first, float step) { return Enumerable.Range(0, 12).Select(i => first + step * i).ToList(); }
 
 		/// <summary>
@@ -94,6 +96,34 @@ namespace Host
 			enemy.SlamFillAmount = 0.25f;
 			enemy.hitSFXs = new List<AudioClip> { Clip("hit") };
 			return enemy;
+		}
+
+		/// <summary>
+		/// A pooled special: a trigger box, an audio source, its sprite animator, bodies (MotorFan
+		/// textures the first and the eighth; MiroslavKlose flips the first two) and its clips.
+		/// </summary>
+		static T Pickup<T>(string name, HelperClasses.SpecialTypes type, params (string name, float length, string events)[] clips) where T : Special
+		{
+			var go = Runtime.MakePrefab(new GameObject(name));
+			go.AddComponent<BoxCollider>().size = new Vector3(50, 90, 40);
+			go.AddComponent<AudioSource>();
+			go.AddComponent<tk2dSpriteAnimator>();
+			for (int i = 0; i < 9; i++) Make("Body" + i, go.transform, active: i != 1).AddComponent<SkinnedMeshRenderer>();
+			Clips(go, clips);
+			var special = go.AddComponent<T>();
+			special.specialType = type;
+			special.poolName = name;
+			special.duration = 3;
+			special.minSpeed = 600;
+			special.minSpeedBonus = 100;
+			special.maxSpeedBonus = 300;
+			special.perfectExtraBonus = 150;
+			special.perfectOffset = 0.1f;
+			special.yOnlySpeedBonus = 100;
+			special.specialLevelSpeedBoost = Enumerable.Range(0, 7).Select(i => 20f * i).ToList();
+			special.goldToDrop = 10;
+			special.SlamFillAmount = 0.5f;
+			return special;
 		}
 
 		public static BallParams BallTuning()
@@ -225,10 +255,19 @@ namespace Host
 			hud.nuclear = nuclear.AddComponent<UISlicedSprite>();
 			nuclear.AddComponent<UIButton>();
 			ball.nuclearButton = nuclear.AddComponent<Nuclear>();
+			ball.nuclearButton.speedBonus = 400;
+			ball.nuclearButton.minSpeed = 800;
+			ball.nuclearButton.duration = 2;
+			ball.nuclearButton.coolDownDuration = 3;
+			ball.nuclearButton.range = 2000;
+			ball.nuclearButton.SFXs = new ConsumableAudios { ConsumableUsedSFXs = new List<AudioClip> { Clip("rocket") } };
 			var potion = Button("SlamPotion", manager.HUD.transform);
 			hud.slamPotion = potion.AddComponent<UISlicedSprite>();
 			potion.AddComponent<UIButton>();
 			ball.slamPotionButton = potion.AddComponent<SlamPotion>();
+			ball.slamPotionButton.yOnlySpeedBonus = 100;
+			ball.slamPotionButton.coolDownDuration = 3;
+			ball.slamPotionButton.SFXs = new ConsumableAudios { ConsumableUsedSFXs = new List<AudioClip> { Clip("slamPotion") } };
 			hud.closeOption = Widget<UISlicedSprite>("CloseOption", manager.HUD.transform);
 
 			manager.SlamBar = Panel("SlamBar", ui.transform);
@@ -337,6 +376,35 @@ namespace Host
 			foreach (var enemy in new Defender[] { runner, gem, bucket })
 				pools.pools.Add(new PoolManager.Pool { poolName = enemy.poolName, prefab = enemy.gameObject, initialCount = 3 });
 			var worlds = Enumerable.Range(0, 9).ToList();
+
+			// The specials, each spawned only once its upgrade level is above 0.
+			var klose = Pickup<MiroslavKlose>("MiroslavKlose", HelperClasses.SpecialTypes.MiroslavKlose);
+			klose.maxSpeedBonus = 5;
+			var kagero = Pickup<KakeroYuga>("KakeroYuga", HelperClasses.SpecialTypes.KakeroYuga, ("runSlow_copy", 1, null), ("runFast_copy", 1, null), ("shoot_copy", 0.6f, "ANIM_SHOOT@0.3 ANIM_END"));
+			kagero.TapsFillAmount = 0.15f;
+			kagero.DecreaseRatio = 0.3f;
+			kagero.DecreaseRatioChangeRate = 0.1f;
+			kagero.specialLevelSpeedBoost = Enumerable.Range(0, 7).Select(i => 0.02f * i).ToList();
+			kagero.kakeroSounds = new KakeroAudios { run = Clip("run"), shoot = Clip("shoot") };
+			var lampard = Pickup<Lampard>("Lampard", HelperClasses.SpecialTypes.Lampard, ("stopSine_stop_copy", 1, null), ("stopSine_bargardun_copy", 0.8f, "SHOOT_ANIMATION_END"), ("stopSine_finish_copy", 1, null));
+			lampard.duration = 0.3f;
+			lampard.ShotPowerAddition = 0.25f;
+			lampard.lampaurdios = new LampardAudios { stopSine = Clip("stopSine"), bargardunShoot = Clip("bargardunShoot"), swipes = new[] { Clip("swipe1"), Clip("swipe2"), Clip("swipe3") } };
+			var motorFan = Pickup<MotorFan>("MotorFan", HelperClasses.SpecialTypes.MotorFan, ("idle_copy", 1, null), ("takCharkh_begin_copy", 0.5f, "ANIM_END"), ("takCharkh_idle_copy", 1, null), ("takCharkh_finish_copy", 0.5f, "ANIM_END"));
+			motorFan.minimumPerfectStart = 0.5f;
+			motorFan.maxPerfectStart = 0.8f;
+			motorFan.increaseRatio = 0.02f;
+			motorFan.motorSounds = new MotorFanAudios { motroIdle = Clip("motorIdle"), motorRise = Clip("motorRise"), motorEnd = Clip("motorEnd"), Shoot = Clip("shoot") };
+			var boogh = Pickup<BooghAli>("BooghAli", HelperClasses.SpecialTypes.BooghAli);
+			boogh.booghBaseTime = 0.4f;
+			boogh.booghRandomness = 0.2f;
+			boogh.booghCorrentTime = 0.5f;
+			boogh.cooldownBetweenBooghs = 0.3f;
+			boogh.booghAudio = new BooghAliAudios { boogh_1 = Sounds("boogh1_", 3), boogh_2 = Sounds("boogh2_", 3), boogh_3 = Sounds("boogh3_", 3), bc_1 = Clip("bc1"), bc_2 = Clip("bc2") };
+			var kite = Pickup<Kite>("Kite", HelperClasses.SpecialTypes.Kite, ("runSlow_copy", 1, null), ("runFast_copy", 1, null));
+			var specials = new Special[] { klose, kagero, lampard, motorFan, boogh, kite };
+			foreach (var special in specials)
+				pools.pools.Add(new PoolManager.Pool { poolName = special.poolName, prefab = special.gameObject, initialCount = 1 });
 			foreach (var side in new[] { spawn.rightSpawner, spawn.leftSpawner })
 			{
 				side.defenders = new List<DefenderSpawnerData>
@@ -345,7 +413,8 @@ namespace Host
 					new DefenderSpawnerData { prefab = gem.gameObject, spawnChance = Levels(20, 2), isAirBorn = true, minSpeed = -60, maxSpeed = 0, distanceToUnlock = 3000, AreasToSpawn = worlds },
 					new DefenderSpawnerData { prefab = bucket.gameObject, spawnChance = Levels(15, 1), minSpeed = -100, maxSpeed = -50, distanceToUnlock = 6000, AreasToSpawn = worlds },
 				};
-				side.specials = new List<SpecialSpawnerData>();
+				side.specials = specials.Select(special => new SpecialSpawnerData { prefab = special.gameObject, specialType = special.specialType, spawnChance = Enumerable.Range(0, 7).Select(l => l == 0 ? 0f : 40 + 10 * l).ToList(), minSpeed = -100, maxSpeed = -50, distanceToUnlock = 2000, AreasToSpawn = worlds }).ToList();
+				side.specialSpawnChance = 40;
 				side.player = avatar.GetComponent<PlayerAvatar>();
 				side.minSpawnX = 900;
 				side.maxSpawnX = 1400;

@@ -264,7 +264,7 @@ public class Kite : Special {
 			
 			// The release happens as soon as this state is entered; it then moves straight on to
 			// Destroy.
-			kite.SpecialFinished( calculateSpeed() , kite.yOnlySpeedBonus , SpecialUpgradeItems.kageroYougaLvl );
+			kite.SpecialFinished( calculateSpeed() , kite.yOnlySpeedBonus , SpecialUpgradeItems.kite );
 			
 			this.PushEvent(destroyCommand);
 		}

@@ -175,8 +175,8 @@ public class MiroslavKlose : Special
         {
             base.Enter();
             miro = (MiroslavKlose)mOwner;
-            // Passes straight on to Destroy; the smoke in Exit is the only visible effect of this
-            // state.
+            // Hands the ball back, its speed already raised in HasBall, then passes on to Destroy.
+            miro.SpecialFinished(0, miro.yOnlySpeedBonus, HelperClasses.FindSpecialUpgradeData(miro.specialType));
             PushEvent(destroyCommand);
         }
         public override void Exit()

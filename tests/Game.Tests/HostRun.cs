@@ -32,6 +32,18 @@ namespace Game.Tests
 			return output;
 		}
 
+		/// <summary>Runs tenths of a second until `show` holds the text; the screen then.</summary>
+		public string WaitFor(string text, float seconds = 60)
+		{
+			for (int i = 0; i < seconds * 10; i++)
+			{
+				var screen = Host.Run("show");
+				if (screen.Contains(text)) return screen;
+				Host.Run("wait 0.1");
+			}
+			throw new Xunit.Sdk.XunitException("no \"" + text + "\" in " + seconds + " s:\n" + Host.Run("show"));
+		}
+
 		/// <summary>A start of the game again on the same data folder.</summary>
 		public void Restart(int seed = 0) { Host.Run("quit"); Host = new GameHost(Data, seed); }
 

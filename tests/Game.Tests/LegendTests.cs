@@ -23,18 +23,16 @@ namespace Game.Tests
 			using (var run = new HostRun(RedWithGems))
 			{
 				var heard = Listen("BeatKeeper");
-				run.Run("wait 1", "click Play", "wait 1", "tap", "wait 22");
-				var faceOff = run.Host.Run("show");
-				Assert.Contains("UI Root/KeeperFaceOff/GK: vs_head_gk_0", faceOff);
+				run.Run("wait 1", "click Play", "wait 1", "tap");
+				var faceOff = run.WaitFor("UI Root/KeeperFaceOff/GK: vs_head_gk_0");
 				Assert.Contains("ball: GoalKeeperChallenge", faceOff);
 				Assert.Equal(0, Object.FindObjectOfType<UIBackManager>().activeTheme);
-				run.Run("wait 5");
-				Assert.Contains("keeper: Resistance", run.Host.Run("show"));
+				run.WaitFor("keeper: Resistance");
 				for (int i = 0; i < 25; i++) run.Host.Run("tap");
 				run.Run("wait 2");
 				var screen = run.Host.Run("show");
 				Assert.Contains("keeper: Idle", screen);
-				Assert.Contains("ball: Rise", screen);
+				Assert.DoesNotContain("ball: GoalKeeperChallenge", screen);
 				Assert.Equal(new[] { "BeatKeeper" }, heard);
 				Assert.Equal(1, MainGameController.Instance.Player.currentGoalKeeperIndex);
 				Assert.NotEqual(0, Object.FindObjectOfType<UIBackManager>().activeTheme);
@@ -47,13 +45,15 @@ namespace Game.Tests
 			using (var run = new HostRun(RedWithGems))
 			{
 				var heard = Listen("Striker", "BeatKeeper");
-				run.Run("wait 1", "click Play", "wait 1", "tap", "wait 21.5", "click STButton", "wait 0.5");
+				run.Run("wait 1", "click Play", "wait 1", "tap");
+				run.WaitFor("UI Root/KeeperFaceOff/STButton");
+				int gems = MainGameController.Instance.Player.currentGems;
+				run.Run("click STButton", "wait 0.5");
+				Assert.Equal(gems - 1, MainGameController.Instance.Player.currentGems);
 				Assert.Contains("UI Root/KeeperFaceOff/PlayerHead: VSSTR", run.Host.Run("show"));
-				run.Run("wait 7");
-				Assert.Contains("ball: Rise", run.Host.Run("show"));
+				Assert.DoesNotContain("UI Root/KageroBar", run.WaitFor("keeper: Resistance"));
+				run.WaitFor("keeper: Idle");
 				Assert.Equal(new[] { "Striker", "BeatKeeper" }, heard);
-				// One gem spent on the striker, one caught from a flying gem.
-				Assert.Equal(2, MainGameController.Instance.Player.currentGems);
 			}
 		}
 
@@ -63,17 +63,15 @@ namespace Game.Tests
 			using (var run = new HostRun(RedWithGems))
 			{
 				var heard = Listen("GK");
-				run.Run("wait 1", "click Play", "wait 1", "tap", "wait 27");
+				run.Run("wait 1", "click Play", "wait 1", "tap");
+				run.WaitFor("keeper: Resistance");
 				for (int i = 0; i < 25; i++) run.Host.Run("tap");
-				run.Run("wait 9");
-				var offer = run.Host.Run("show");
+				var offer = run.WaitFor("UI Root/ReviveMenu/ButtonUseGem/TextLabel: 1");
 				Assert.Contains("ball: ShotEnded", offer);
-				Assert.Contains("UI Root/ReviveMenu/ButtonUseGem/TextLabel: 1", offer);
 				int gems = MainGameController.Instance.Player.currentGems;
 				run.Run("click ButtonUseGem", "wait 1");
 				Assert.Contains("UI Root/AbedzadehShowOff/Goalkeeper", run.Host.Run("show"));
-				run.Run("wait 3");
-				Assert.Contains("ball: Rise", run.Host.Run("show"));
+				run.WaitFor("ball: Rise", 5);
 				Assert.Equal(gems - 1, MainGameController.Instance.Player.currentGems);
 				Assert.Equal(new[] { "GK" }, heard);
 

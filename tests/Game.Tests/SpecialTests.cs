@@ -1,0 +1,151 @@
+using System.Collections.Generic;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The specials that take the ball over, and the in-run consumables.</summary>
+	public class SpecialTests
+	{
+		const string Upgraded = "int\tGV\t0\nint\tMBTI\t1\nint\tkageroYougaLvl\t1\nint\tLampardLvl\t1\nint\tmotorFanLvl\t1\nint\tBooghAliLvl\t1\nint\tkite\t1\n";
+
+		/// <summary>
+		/// Two seconds into a shot, the special is placed where the ball is, as the spawner places
+		/// it ahead of the ball; no other special is spawned meanwhile.
+		/// </summary>
+		static Special Meet(HostRun run, string name)
+		{
+			run.Run("wait 1", "click Play", "wait 1", "tap", "wait 2");
+			var controller = Object.FindObjectOfType<SpawnController>();
+			controller.leftSpawner.specials = new List<SpecialSpawnerData>();
+			var spawner = controller.rightSpawner;
+			spawner.specials = spawner.specials.Where(s => s.specialType.ToString() == name).ToList();
+			spawner.specials[0].spawnChance = new List<float> { 0, 0, 0, 0, 0, 0, 0 };
+			var special = PoolManager.Instance.GetObject(name).GetComponent<Special>();
+			special.transform.position = GameHost.Find("Ball").transform.position;
+			special.gameObject.SetActive(true);
+			special.Speed = -50;
+			special.spawner = spawner;
+			special.InitStateMachine();
+			special.PushEvent("CREATE_COMMAND");
+			spawner.spawnedSpecs.Add(special.gameObject);
+			return special;
+		}
+
+		[Theory]
+		[InlineData("MiroslavKlose", "wait 0.2", null)]
+		[InlineData("KakeroYuga", "tap", "UI Root/KageroBar/Value")]
+		[InlineData("Lampard", "swipe", null)]
+		[InlineData("MotorFan", "hold 0.2", "UI Root/MotorBar/Indicator")]
+		[InlineData("BooghAli", "tap", "UI Root/BooghBar/Boogh1")]
+		[InlineData("Kite", "tap", null)]
+		public void ASpecialTakesTheBallOverAndHandsItBack(string name, string action, string bar)
+		{
+			using (var run = new HostRun(Upgraded))
+			{
+				var heard = new List<string>();
+				Messenger.AddListener(name, () => heard.Add(name));
+				Messenger.AddListener("JustHit", () => heard.Add("JustHit"));
+				Meet(run, name);
+				var ball = GameHost.Find("Ball");
+				int gold = MainGameController.Instance.Player.moneyEarnedThisRound;
+				run.Run("wait 0.1");
+				var held = run.Host.Run("show");
+				Assert.Contains("ball: SpecialControlled", held);
+				if (bar != null) Assert.Contains(bar, held);
+				Assert.Equal(name, heard.First());
+				if (name == "Lampard") Assert.Equal(0.1f, Time.timeScale);
+				for (int i = 0; i < 5; i++) run.Run(action);
+				run.Run("wait 8");
+				Assert.DoesNotContain("ball: SpecialControlled", run.Host.Run("show"));
+				Assert.Null(ball.GetComponent<BallMovement>().ActiveSpecial);
+				Assert.Equal(1f, Time.timeScale);
+				Assert.True(MainGameController.Instance.Player.moneyEarnedThisRound > gold);
+				Assert.Equal(name != "Kite", heard.Contains("JustHit"));
+			}
+		}
+
+		[Fact]
+		public void AHigherUpgradeLevelGivesTheBallMoreSpeed()
+		{
+			var speeds = new List<float>();
+			foreach (var level in new[] { 1, 4 })
+				using (var run = new HostRun(Upgraded.Replace("kite\t1", "kite\t" + level)))
+				{
+					Meet(run, "Kite");
+					run.Run("wait 3.2");
+					speeds.Add(GameHost.Find("Ball").GetComponent<BallMovement>().Speed);
+				}
+			Assert.True(speeds[1] > speeds[0]);
+		}
+
+		[Fact]
+		public void ASlamPotionRefillsTheSlamsThenCoolsDown()
+		{
+			using (var run = new HostRun("int\tGV\t0\nint\tMBTI\t1\nint\tslamPotion\t2\n"))
+			{
+				var heard = new List<string>();
+				Messenger.AddListener("slamPotion", () => heard.Add("slamPotion"));
+				Messenger.AddListener("SLAM_POTION", () => heard.Add("SLAM_POTION"));
+				run.Run("wait 1", "click Play", "wait 1", "tap", "wait 1.5", "tap", "wait 0.1");
+				var ball = GameHost.Find("Ball").GetComponent<BallMovement>();
+				Assert.Equal(0, ball.currentAvailableSlam);
+				Assert.Equal("", run.Host.Run("click SlamPotion"));
+				Assert.Equal(1, ball.currentAvailableSlam);
+				Assert.Equal(new[] { "slamPotion", "SLAM_POTION" }, heard);
+				Assert.Contains("slamPotion=1", run.Host.Run("prefs"));
+				Assert.Equal("SlamPotion has its collider off", run.Host.Run("click SlamPotion"));
+				run.Run("wait 3.5");
+				Assert.Equal("", run.Host.Run("click SlamPotion"));
+				// The slams were full, so this one is not spent.
+				Assert.Contains("slamPotion=1", run.Host.Run("prefs"));
+			}
+		}
+
+		[Fact]
+		public void ARocketBoostsTheBallAndNoneLeftDisablesIt()
+		{
+			using (var run = new HostRun("int\tGV\t0\nint\trocket\t1\n"))
+			{
+				var heard = new List<string>();
+				Messenger.AddListener("rocket", () => heard.Add("rocket"));
+				run.Run("wait 1", "click Play", "wait 1", "tap", "wait 3");
+				var ball = GameHost.Find("Ball").GetComponent<BallMovement>();
+				float speed = ball.Speed;
+				run.Run("click Rocket");
+				Assert.True(ball.Speed > speed);
+				Assert.Equal(new[] { "rocket" }, heard);
+				Assert.Contains("rocket=0", run.Host.Run("prefs"));
+				run.Run("wait 4");
+				Assert.Equal("Rocket has its collider off", run.Host.Run("click Rocket"));
+			}
+		}
+
+		[Fact]
+		public void SpecialsComeOnlyOnceUpgradedAndTheSeedDecidesWhich()
+		{
+			string Specials(string prefs, int seed)
+			{
+				using (var run = new HostRun(prefs, seed))
+				{
+					var met = new List<string>();
+					foreach (var type in System.Enum.GetNames(typeof(HelperClasses.SpecialTypes)))
+						Messenger.AddListener(type, () => met.Add(type));
+					run.Run("wait 1", "click Play", "wait 1", "tap");
+					var spawned = new List<string>();
+					for (int i = 0; i < 60; i++)
+					{
+						run.Run("wait 0.25");
+						spawned.AddRange(Runtime.SceneObjects().Where(g => g.activeInHierarchy && g.GetComponent<Special>() != null).Select(g => g.name).Except(spawned));
+					}
+					return string.Join(",", spawned);
+				}
+			}
+			Assert.Equal("", Specials("int\tGV\t0\n", 0));
+			Assert.NotEqual(Specials(Upgraded, 1), Specials(Upgraded, 2));
+			Assert.NotEqual("", Specials(Upgraded, 1));
+		}
+	}
+}
