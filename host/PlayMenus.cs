@@ -22,10 +22,10 @@ namespace Host
 			return label;
 		}
 
-		static List<UpgradeStats> Costs(int count, int gold, int gems, int levelStep)
+		static List<UpgradeStats> Costs(int count, int gold, int gems, int firstLevel, int levelStep)
 		{
 			return Enumerable.Range(0, count).Select(i => new UpgradeStats
-				{ moneyRequiredToUpgrade = gold * (i + 1), hardMoneyRequiredToUpgrade = gems * (i + 1), levelRequiredToUpgrade = 1 + levelStep * i }).ToList();
+				{ moneyRequiredToUpgrade = gold * (i + 1), hardMoneyRequiredToUpgrade = gems * (i + 1), levelRequiredToUpgrade = firstLevel + levelStep * i }).ToList();
 		}
 
 		/// <summary>Three objective rows, each with its two labels, skip button and done mark.</summary>
@@ -162,18 +162,18 @@ namespace Host
 
 			shop.ballUpgrades = new[]
 			{
-				new BallUpgrade { ItemName = "MaxSpeed", upgradeName = "سرعت", description = "سرعت بيشتر توپ", itemImageName = "maxspeed", ItemType = HelperClasses.ItemTypes.BallUpgrades, ballUpgradeItem = HelperClasses.BallUpgradeItems.maxSpeedLvl, upgradeCosts = Costs(11, 100, 2, 1) },
-				new BallUpgrade { ItemName = "Slam", upgradeName = "ضربه چكشي", description = "ضربه هاي چكشي بيشتر", itemImageName = "slam", ItemType = HelperClasses.ItemTypes.BallUpgrades, ballUpgradeItem = HelperClasses.BallUpgradeItems.slamLvl, upgradeCosts = Costs(11, 150, 3, 2) },
-				new BallUpgrade { ItemName = "Gold", upgradeName = "طلا", description = "طلاي بيشتر", itemImageName = "gold", ItemType = HelperClasses.ItemTypes.BallUpgrades, ballUpgradeItem = HelperClasses.BallUpgradeItems.gold, upgradeCosts = Costs(2, 200, 4, 3) },
+				new BallUpgrade { ItemName = "MaxSpeed", upgradeName = "سرعت", description = "سرعت بيشتر توپ", itemImageName = "maxspeed", ItemType = HelperClasses.ItemTypes.BallUpgrades, ballUpgradeItem = HelperClasses.BallUpgradeItems.maxSpeedLvl, upgradeCosts = Costs(11, 100, 2, 1, 1) },
+				new BallUpgrade { ItemName = "Slam", upgradeName = "ضربه چكشي", description = "ضربه هاي چكشي بيشتر", itemImageName = "slam", ItemType = HelperClasses.ItemTypes.BallUpgrades, ballUpgradeItem = HelperClasses.BallUpgradeItems.slamLvl, upgradeCosts = Costs(11, 150, 3, 1, 2) },
+				new BallUpgrade { ItemName = "Gold", upgradeName = "طلا", description = "طلاي بيشتر", itemImageName = "gold", ItemType = HelperClasses.ItemTypes.BallUpgrades, ballUpgradeItem = HelperClasses.BallUpgradeItems.gold, upgradeCosts = Costs(2, 200, 4, 3, 3) },
 			};
 			shop.specialUpgrades = new[]
 			{
-				new SpecialUpgrade { ItemName = "Kite", upgradeName = "بادبادك", description = "بادبادك قوي تر", itemImageName = "kite", ItemType = HelperClasses.ItemTypes.SpecialUpgrades, specialType = HelperClasses.SpecialTypes.Kite, specialUpgradeItem = HelperClasses.SpecialUpgradeItems.kite, upgradeCosts = Costs(6, 120, 3, 2) },
+				new SpecialUpgrade { ItemName = "Kite", upgradeName = "بادبادك", description = "بادبادك قوي تر", itemImageName = "kite", ItemType = HelperClasses.ItemTypes.SpecialUpgrades, specialType = HelperClasses.SpecialTypes.Kite, specialUpgradeItem = HelperClasses.SpecialUpgradeItems.kite, upgradeCosts = Costs(6, 120, 3, 1, 2) },
 			};
 			shop.consumableItems = new[]
 			{
-				new ConsumableItem { ItemName = "SlamPotion", consumableName = "معجون ضربه چكشي", description = "ضربه هاي چكشي را پر مي كند", itemImageName = "slampotion", ItemType = HelperClasses.ItemTypes.Items, consumableType = HelperClasses.Consumables.slamPotion, consumableLimit = 3, PurchaseCost = Costs(3, 50, 1, 0) },
-				new ConsumableItem { ItemName = "Rocket", consumableName = "بمب", description = "توپ را پرتاب مي كند", itemImageName = "rocket", ItemType = HelperClasses.ItemTypes.Items, consumableType = HelperClasses.Consumables.rocket, consumableLimit = 3, PurchaseCost = Costs(3, 80, 2, 0) },
+				new ConsumableItem { ItemName = "SlamPotion", consumableName = "معجون ضربه چكشي", description = "ضربه هاي چكشي را پر مي كند", itemImageName = "slampotion", ItemType = HelperClasses.ItemTypes.Items, consumableType = HelperClasses.Consumables.slamPotion, consumableLimit = 3, PurchaseCost = Costs(3, 50, 1, 0, 0) },
+				new ConsumableItem { ItemName = "Rocket", consumableName = "بمب", description = "توپ را پرتاب مي كند", itemImageName = "rocket", ItemType = HelperClasses.ItemTypes.Items, consumableType = HelperClasses.Consumables.rocket, consumableLimit = 3, PurchaseCost = Costs(3, 80, 2, 0, 0) },
 			};
 			shop.legends = new[]
 			{
