@@ -178,6 +178,7 @@ public class RankingView : MonoBehaviour {
 		// The member id is stored before the flag, so any later check of the flag finds an id
 		// saved.
 		SaveLoadManager.SaveMemberID(_service.MemberID);
+		_memberId = _service.MemberID;
 		SaveLoadManager.SaveKeyWithString(KEY_REGISTERED, true);
 		
 		// In the Shop state the full rank fetch and league display run. Elsewhere only the
@@ -275,9 +276,9 @@ public class RankingView : MonoBehaviour {
     {
         if (MainGameController.Instance.currentGameVersion == HelperClasses.GameVersions.Esteghlal)
         {
-            return "YOUR_BLUE_GAME_KEY";
+            return LeaderBoardWrapper.SUPER_SHOOT_ESTEGHLAL;
         }
         
-		return "YOUR_RED_GAME_KEY";
+		return LeaderBoardWrapper.SUPER_SHOOT_PERSPOLIS;
     }
 }
