@@ -20,7 +20,9 @@ namespace Game.Tests
 			Directory.CreateDirectory(Data);
 			if (prefs != null) File.WriteAllText(Path.Combine(Data, "PlayerPrefs.txt"), prefs);
 			Console.SetOut(console);
-			Host = new GameHost(Data, seed, leaderboard);
+			// No test reaches outside this machine: with no server given, the leaderboard points at a
+			// closed local port.
+			Host = new GameHost(Data, seed, leaderboard ?? "http://127.0.0.1:9/");
 		}
 
 		public string Log { get { return console.ToString(); } }
@@ -45,7 +47,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>A start of the game again on the same data folder.</summary>
-		public void Restart(int seed = 0) { Host.Run("quit"); Host = new GameHost(Data, seed); }
+		public void Restart(int seed = 0) { Host.Run("quit"); Host = new GameHost(Data, seed, "http://127.0.0.1:9/"); }
 
 		public void Dispose()
 		{
