@@ -159,6 +159,7 @@ namespace Host
 			{
 				var collider = go.GetComponent<Collider>();
 				if (collider != null && !collider.enabled) return path + " has its collider off";
+				Runtime.StartPending();
 				go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 				Frames(1);
 				return "";

@@ -139,7 +139,7 @@ namespace Host
 				YAmountToStopRising = 1200,
 				GroundYPosition = 0,
 				MaxBallHeight = 1500,
-				SpeedReductionOnHitGround = Enumerable.Range(0, 12).Select(i => 0.3f - 0.015f * i).ToList(),
+				SpeedReductionOnHitGround = Enumerable.Range(0, 12).Select(i => 80f - 4 * i).ToList(),
 				YOnlySpeedBoostOnHitGround = Enumerable.Range(0, 12).Select(i => 10f * i).ToList(),
 				launchSpeedBoost = Enumerable.Range(0, 12).Select(i => 1f + 0.05f * i).ToList(),
 				StopBallSpeed = 60,
@@ -163,6 +163,7 @@ namespace Host
 			// The ball: its sprite animator, three audio sources, and the parts it shows and hides.
 			var ballObject = Make("Ball", tag: "Player");
 			ballObject.AddComponent<BoxCollider>().size = new Vector3(30, 30, 30);
+			ballObject.AddComponent<Rigidbody>();
 			ballObject.AddComponent<MeshRenderer>();
 			ballObject.AddComponent<tk2dSprite>().SetSprite("ball");
 			for (int i = 0; i < 3; i++) ballObject.AddComponent<AudioSource>();
@@ -208,7 +209,7 @@ namespace Host
 
 			var avatar = Make("PlayerAvatar", tag: "PLAYER_AVATAR");
 			avatar.transform.position = new Vector3(-90, -6, 0);
-			avatar.AddComponent<PlayerAvatar>().maxRunSpeed = 600;
+			avatar.AddComponent<PlayerAvatar>();
 			Make("Body", avatar.transform).AddComponent<SkinnedMeshRenderer>();
 			Clips(avatar, ("shoot", 0.5f, "ANIM_BALL_SHOT"));
 
@@ -342,7 +343,7 @@ namespace Host
 			keepers.playerAvatar = avatar.GetComponent<PlayerAvatar>();
 			keepers.goalKeepers = Enumerable.Range(1, 8).Select(i => new GoalKeeperParams
 			{
-				distanceToPlace = 20000 * i,
+				distanceToPlace = 6000 * i - 1000,
 				speedToPass = Enumerable.Range(0, 12).Select(l => 500 + 100 * i - 20 * l).ToList(),
 				minSpeedToAutoPass = 1100,
 				speedReduction = Enumerable.Range(0, 12).Select(l => 0.3f - 0.02f * l).ToList(),

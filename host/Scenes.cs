@@ -218,7 +218,7 @@ namespace Host
 				new objectiveTest { type = objectiveTest.objType.distance, distanceObj = Obj(new DistanceTravelled { Distance = 3000 }, 1, "مسافت طی کن ") },
 				new objectiveTest { type = objectiveTest.objType.perfectLaunch, perfectLaunchObj = Obj(new PerfectLaunch { AmountToDo = 1 }, 2, "شوت کامل بزن ") },
 				new objectiveTest { type = objectiveTest.objType.useSlam, useSlamObj = Obj(new UseSlam { AmountToDo = 3 }, 3, "اسلم بزن ") },
-				new objectiveTest { type = objectiveTest.objType.hitDefender, hitDefObj = Obj(new HitDefender { AmountToHit = 5, defenderToHit = HelperClasses.DefenderTypes.Normal }, 4, "به مدافع بزن ") },
+				new objectiveTest { type = objectiveTest.objType.hitDefender, hitDefObj = Obj(new HitDefender { AmountToHit = 50, MustBeConsecutive = true, defenderToHit = HelperClasses.DefenderTypes.Normal }, 4, "به مدافع بزن ") },
 				new objectiveTest { type = objectiveTest.objType.reachLvl, reachLvlObj = Obj(new ReachLevel { lvlToReach = 2 }, 5, "به سطح برس ") },
 				new objectiveTest { type = objectiveTest.objType.hitSpecial, hitSpecObj = Obj(new HitSpecial { AmountToHit = 1, specialToHit = HelperClasses.SpecialTypes.Kite }, 6, "به بادبادک بزن ") },
 				new objectiveTest { type = objectiveTest.objType.upgradeBall, upgradeBallObj = Obj(new UpgradeBall { AmountToUpgrade = 1, upgradeType = HelperClasses.BallUpgradeItems.bounceLvl }, 7, "توپ را ارتقا بده ") },
@@ -231,7 +231,7 @@ namespace Host
 				new objectiveTest { type = objectiveTest.objType.hitAnySpecials, hitSpecOfAllObj = Obj(new HitSpecialOfAnyType { AmountToHit = 2 }, 14, "به ویژه ها بزن ") },
 				new objectiveTest { type = objectiveTest.objType.getHighUp, getHighObj = Obj(new GetHighUp { AmountToDo = 1 }, 15, "بالا برو ") },
 				new objectiveTest { type = objectiveTest.objType.colllectable, collectableObj = Obj(new CollectItems { AmountToCollect = 3, itemTypeToCollect = HelperClasses.MoneyTypes.HardMoney }, 16, "الماس جمع کن ") },
-				new objectiveTest { type = objectiveTest.objType.distance, distanceObj = Obj(new DistanceTravelled { Distance = 6000 }, 17, "مسافت طی کن ") },
+				new objectiveTest { type = objectiveTest.objType.distance, distanceObj = Obj(new DistanceTravelled { Distance = 5000, isTimeBased = true, time = 5 }, 17, "مسافت طی کن ") },
 			};
 		}
 	}

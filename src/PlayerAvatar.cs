@@ -3,13 +3,13 @@ using Beldatia.AI;
 
 /// <summary>
 /// The player's footballer (tagged PLAYER_AVATAR). It shoots the ball at launch, then on RUN runs
-/// to the ball from where it stands; when it reaches the ball the goalkeeper challenge starts.
+/// ahead at the keeper's place; when the ball catches it up the goalkeeper challenge starts.
 /// </summary>
 public class PlayerAvatar : BaseBrain
 {
 	public float Speed;
-	public float runAcceleration = 300f;
-	public float maxRunSpeed = 900f;
+	public float runAcceleration = 50f;
+	public float maxRunSpeed = 150f;
 	public float headStartRunTime = 2f;
 	[HideInInspector]
 	public GoalKeeperManager goalKeeperManager;
@@ -83,6 +83,11 @@ public class PlayerAvatar : BaseBrain
 	{
 	}
 
+	/// <summary>
+	/// The keeper's challenge waits where the avatar runs: placed at the current keeper's distance
+	/// when it is still behind the ball (the first keeper; a goal places it for the next), it runs on
+	/// ahead, and the challenge starts when the ball catches it up.
+	/// </summary>
 	class Run : State
 	{
 		PlayerAvatar avatar;
@@ -91,16 +96,18 @@ public class PlayerAvatar : BaseBrain
 		{
 			base.Enter();
 			avatar = (PlayerAvatar)mOwner;
+			if (avatar.transform.position.x < avatar.ball.transform.position.x && avatar.goalKeeperManager != null)
+			{
+				GoalKeeperParams keeper = avatar.goalKeeperManager.goalKeepers[avatar.goalKeeperManager.currentGoalKeeperIndex];
+				avatar.transform.position = new Vector3(keeper.distanceToPlace, avatar.transform.position.y, avatar.transform.position.z);
+			}
 		}
 
 		public override void Update()
 		{
 			avatar.Speed = Mathf.Min(avatar.Speed + avatar.runAcceleration * Time.deltaTime, avatar.maxRunSpeed);
-			float gap = avatar.ball.transform.position.x - avatar.transform.position.x;
-			float step = avatar.Speed * Time.deltaTime;
-			avatar.transform.position += new Vector3(Mathf.Clamp(gap, -step, step), 0, 0);
-			// Reaching the ball starts the keeper's challenge.
-			if (Mathf.Abs(gap) <= step && avatar.goalKeeperManager != null)
+			avatar.transform.position += new Vector3(avatar.Speed * Time.deltaTime, 0, 0);
+			if (avatar.ball.transform.position.x >= avatar.transform.position.x && avatar.goalKeeperManager != null)
 			{
 				avatar.goalKeeperManager.PushEvent("INIT");
 				PushEvent("VOLLEY");

@@ -85,6 +85,12 @@ namespace UnityEngine
 
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
+	/// <summary>As in Unity, two colliders meet only when one of them moves with a Rigidbody.</summary>
+	public class Rigidbody : Component
+	{
+		public bool isKinematic = true;
+	}
+
 	public sealed class AnimationEvent
 	{
 		public float time;

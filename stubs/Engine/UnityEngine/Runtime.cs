@@ -243,13 +243,23 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// Start for the behaviours enabled since the last frame, as Unity calls it before the next
+		/// frame's input reaches them.
+		/// </summary>
+		public static void StartPending()
+		{
+			foreach (var mb in SceneObjects().SelectMany(g => g.GetComponents<MonoBehaviour>()).ToList())
+				if (Live(mb) && !mb.started) { mb.started = true; Send(mb, "Start"); }
+		}
+
 		/// <summary>Runs one frame: Start, triggers, FixedUpdate, Update, coroutines, Invoke, then destroys and a scene load.</summary>
 		public static void Step()
 		{
 			Time.Advance();
 			Input.BeginFrame();
+			StartPending();
 			var behaviours = SceneObjects().SelectMany(g => g.GetComponents<MonoBehaviour>()).ToList();
-			foreach (var mb in behaviours) if (Live(mb) && !mb.started) { mb.started = true; Send(mb, "Start"); }
 			Triggers();
 			foreach (var mb in behaviours) if (Live(mb) && mb.started) Send(mb, "FixedUpdate");
 			foreach (var mb in behaviours) if (Live(mb) && mb.started) Send(mb, "Update");
@@ -292,7 +302,7 @@ namespace UnityEngine
 			var now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < colliders.Count; i++)
 				for (int j = i + 1; j < colliders.Count; j++)
-					if (colliders[i].gameObject != colliders[j].gameObject && colliders[i].bounds.Intersects(colliders[j].bounds))
+					if (colliders[i].gameObject != colliders[j].gameObject && (Moves(colliders[i]) || Moves(colliders[j])) && colliders[i].bounds.Intersects(colliders[j].bounds))
 						now.Add((colliders[i], colliders[j]));
 			foreach (var pair in now)
 			{
@@ -303,6 +313,13 @@ namespace UnityEngine
 				if (pair.Item1 && pair.Item2) SendTrigger(pair, "OnTriggerExit");
 			overlaps.Clear();
 			overlaps.UnionWith(now);
+		}
+
+		static bool Moves(Collider c)
+		{
+			for (var t = c.transform; t != null; t = t.parent)
+				if (t.GetComponent<Rigidbody>() != null) return true;
+			return false;
 		}
 
 		static void SendTrigger((Collider a, Collider b) pair, string message)
