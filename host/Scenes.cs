@@ -76,8 +76,47 @@ namespace Host
 				{ Gold = 100 * (i + 1), Xp = 50 * (i + 1), Gem = 1 + i / 2, Rocket = i % 2, SlamPotion = 1 - i % 2 }).ToList();
 			manager.recycableStartIndex = 3;
 			root.AddComponent<DefenderTextureManager>();
-			Make("TutorialController").AddComponent<TutorialController>();
+			Tips();
 		}
+
+		/// <summary>
+		/// The kept tutorial: its panel with image and description, its arrow, a collider so a click
+		/// dismisses a tip, and one tip of each kind; the shop's tips first, as they wait their turn.
+		/// </summary>
+		static void Tips()
+		{
+			var tips = Make("TutorialController");
+			tips.AddComponent<BoxCollider>().size = new Vector3(1280, 720, 1);
+			var controller = tips.AddComponent<TutorialController>();
+			controller.tutorialPanel = Make("Panel", tips.transform);
+			controller.tutorialImage = Widget<UISprite>("Image", controller.tutorialPanel.transform);
+			controller.tutorialDescription = Widget<UILabel>("Description", controller.tutorialPanel.transform);
+			controller.tutorialArrow = Make("Arrow", tips.transform).AddComponent<TutorialArrow>();
+			controller.tutorialArrow.gameObject.AddComponent<UISprite>().spriteName = "arrow";
+			controller.tutorialArrow.xOffset = controller.tutorialArrow.yOffset = 60;
+			controller.tutorialArrow.horizontalOffset = controller.tutorialArrow.verticalOffset = 80;
+			Tutorial Tip(TutorialType type, string description, TutorialArrowPosition arrow = TutorialArrowPosition.Bottom)
+			{
+				return new Tutorial { tutorialType = type, tutorialImageName = type.ToString().ToLowerInvariant(), tutorialDescription = description, arrowPosition = arrow };
+			}
+			controller.tutorials = new List<Tutorial>
+			{
+				Tip(TutorialType.ShopIntro, "اينجا فروشگاه است"),
+				Tip(TutorialType.MenuButton, "هدف ها را اينجا ببين", TutorialArrowPosition.Left).With(t => t.menuType = MenuButtonHandler.menuTypes.objectives),
+				Tip(TutorialType.MenuButton, "جدول امتيازها را اينجا ببين", TutorialArrowPosition.Left).With(t => t.menuType = MenuButtonHandler.menuTypes.leaderBoard),
+				Tip(TutorialType.ItemCategory, "ويژه ها را اينجا ارتقا بده", TutorialArrowPosition.Top).With(t => t.itemType = HelperClasses.ItemTypes.SpecialUpgrades),
+				Tip(TutorialType.Consumable, "بمب را بخر", TutorialArrowPosition.Top).With(t => t.consumableType = HelperClasses.Consumables.rocket),
+				Tip(TutorialType.FirstShoot, "وقتي نشانگر در جاي سبز است بزن").With(t => t.handState = HandState.Tap),
+				Tip(TutorialType.SlamUse, "براي ضربه چكشي بزن").With(t => t.handState = HandState.Tap),
+				Tip(TutorialType.SlamFill, "ضربه چكشي پر شد", TutorialArrowPosition.Right),
+				Tip(TutorialType.SlamError, "ضربه چكشي نداري", TutorialArrowPosition.Right),
+				Tip(TutorialType.GoalKeerper, "سريع بزن تا از دروازه بان بگذري").With(t => t.handState = HandState.Tap),
+				Tip(TutorialType.Legends, "با يك الماس مهاجم بياور", TutorialArrowPosition.Top).With(t => t.legendType = HelperClasses.Legends.Striker),
+				Tip(TutorialType.Special, "بزن تا ككرو بدود").With(t => { t.specialType = HelperClasses.SpecialTypes.KakeroYuga; t.handState = HandState.Tap; }),
+			};
+		}
+
+		static Tutorial With(this Tutorial tip, System.Action<Tutorial> set) { set(tip); return tip; }
 
 		/// <summary>Scene 1: the red and blue buttons, the confirmation and the name entry.</summary>
 		static void SideChoice()

@@ -86,6 +86,9 @@ public class TutorialController : MonoBehaviour
 	void Start()
 	{
 		tutorials = tutorials.Where(t => !SaveLoadManager.LaodKeyWithString(savedKey(t))).ToList();
+		// MBTI counts the menu-button tips already shown; those are not listed again.
+		foreach (Tutorial shown in tutorials.Where(t => t.tutorialType == TutorialType.MenuButton).Take(PlayerPrefs.GetInt("MBTI")).ToList())
+			tutorials.Remove(shown);
 		foreach (Tutorial tutorial in tutorials.ToList())
 		{
 			tutorial.attachToUpdateEvent(this);
@@ -187,6 +190,8 @@ public class TutorialController : MonoBehaviour
 	{
 		if (tutorialPanel != null)
 			tutorialPanel.SetActive(show);
+		if (!show && tutorialArrow != null)
+			tutorialArrow.gameObject.SetActive(false);
 		if (GetComponent<BoxCollider>() != null)
 			GetComponent<BoxCollider>().enabled = show;
 	}

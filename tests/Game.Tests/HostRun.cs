@@ -15,10 +15,14 @@ namespace Game.Tests
 		readonly TextWriter original = Console.Out;
 		public GameHost Host;
 
-		public HostRun(string prefs = null, int seed = 0, string leaderboard = null)
+		/// <summary>The tips of the tutorial, saved as seen, so that a run is not stopped by them.</summary>
+		public const string TipsSeen = "int\tFirstShoot\t1\nint\tShopIntro\t1\nint\tMenuButton\t1\nint\tItemCategory\t1\nint\tConsumable\t1\n"
+			+ "int\tSlamUse\t1\nint\tSlamFill\t1\nint\tSlamError\t1\nint\tGoalKeerper\t1\nint\tStriker\t1\nint\tKakeroYuga\t1\n";
+
+		public HostRun(string prefs = null, int seed = 0, string leaderboard = null, bool tips = false)
 		{
 			Directory.CreateDirectory(Data);
-			if (prefs != null) File.WriteAllText(Path.Combine(Data, "PlayerPrefs.txt"), prefs);
+			if (prefs != null || !tips) File.WriteAllText(Path.Combine(Data, "PlayerPrefs.txt"), (tips ? "" : TipsSeen) + prefs);
 			Console.SetOut(console);
 			// No test reaches outside this machine: with no server given, the leaderboard points at a
 			// closed local port.

@@ -15,7 +15,7 @@ namespace Game.Tests
 		/// Two seconds into a shot, the special is placed where the ball is, as the spawner places
 		/// it ahead of the ball; no other special is spawned meanwhile.
 		/// </summary>
-		static Special Meet(HostRun run, string name)
+		internal static Special Meet(HostRun run, string name)
 		{
 			run.Run("wait 1", "click Play", "wait 1", "tap", "wait 2");
 			var controller = Object.FindObjectOfType<SpawnController>();
