@@ -38,6 +38,14 @@ namespace Game.Tests
 			return output;
 		}
 
+		/// <summary>The messages heard from now on, in the order the game broadcasts them.</summary>
+		public static System.Collections.Generic.List<string> Listen(params string[] messages)
+		{
+			var heard = new System.Collections.Generic.List<string>();
+			foreach (var message in messages) Messenger.AddListener(message, () => heard.Add(message));
+			return heard;
+		}
+
 		/// <summary>Runs tenths of a second until `show` holds the text; the screen then.</summary>
 		public string WaitFor(string text, float seconds = 60)
 		{

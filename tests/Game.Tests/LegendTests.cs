@@ -10,19 +10,12 @@ namespace Game.Tests
 	{
 		const string RedWithGems = "int\tGV\t0\nint\tCHM\t2\n";
 
-		static List<string> Listen(params string[] messages)
-		{
-			var heard = new List<string>();
-			foreach (var message in messages) Messenger.AddListener(message, () => heard.Add(message));
-			return heard;
-		}
-
 		[Fact]
 		public void TappingThroughTheKeepersResistanceScoresAndTheBallGoesOn()
 		{
 			using (var run = new HostRun(RedWithGems))
 			{
-				var heard = Listen("BeatKeeper");
+				var heard = HostRun.Listen("BeatKeeper");
 				run.Run("wait 1", "click Play", "wait 1", "tap");
 				var faceOff = run.WaitFor("UI Root/KeeperFaceOff/GK: vs_head_gk_0");
 				Assert.Contains("ball: GoalKeeperChallenge", faceOff);
@@ -44,7 +37,7 @@ namespace Game.Tests
 		{
 			using (var run = new HostRun(RedWithGems))
 			{
-				var heard = Listen("Striker", "BeatKeeper");
+				var heard = HostRun.Listen("Striker", "BeatKeeper");
 				run.Run("wait 1", "click Play", "wait 1", "tap");
 				run.WaitFor("UI Root/KeeperFaceOff/STButton");
 				int gems = MainGameController.Instance.Player.currentGems;
@@ -62,7 +55,7 @@ namespace Game.Tests
 		{
 			using (var run = new HostRun(RedWithGems))
 			{
-				var heard = Listen("GK");
+				var heard = HostRun.Listen("GK");
 				run.Run("wait 1", "click Play", "wait 1", "tap");
 				run.WaitFor("keeper: Resistance");
 				for (int i = 0; i < 25; i++) run.Host.Run("tap");
@@ -87,7 +80,7 @@ namespace Game.Tests
 		{
 			using (var run = new HostRun(RedWithGems))
 			{
-				var heard = Listen("Midfielder");
+				var heard = HostRun.Listen("Midfielder");
 				run.Run("wait 1", "click Play", "wait 1", "click Midfielder", "wait 1");
 				var showOff = run.Host.Run("show");
 				Assert.Contains("UI Root/MahdavikiaShowOff/Midfielder: VSMFR", showOff);

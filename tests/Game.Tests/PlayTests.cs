@@ -13,9 +13,7 @@ namespace Game.Tests
 		{
 			using (var run = new HostRun("int\tGV\t0\n"))
 			{
-				var perfect = new List<string>();
-				Messenger.AddListener("PerfectLaunch", () => perfect.Add("PerfectLaunch"));
-				Messenger.AddListener("PerfectLaunchFailed", () => perfect.Add("PerfectLaunchFailed"));
+				var perfect = HostRun.Listen("PerfectLaunch", "PerfectLaunchFailed");
 				run.Run("wait 1", "click Play", "wait 1");
 				var screen = run.Host.Run("show");
 				Assert.Contains("state: Launch", screen);

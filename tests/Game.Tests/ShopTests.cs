@@ -46,9 +46,7 @@ namespace Game.Tests
 		{
 			using (var run = Shop(400, 0))
 			{
-				var heard = new List<string>();
-				Messenger.AddListener("maxSpeedLvl", () => heard.Add("maxSpeedLvl"));
-				Messenger.AddListener("kite", () => heard.Add("kite"));
+				var heard = HostRun.Listen("maxSpeedLvl", "kite");
 				run.Run("click Item(Clone)", "click ButtonGold");
 				var screen = run.Host.Run("show");
 				Assert.Contains("money: 300", screen);

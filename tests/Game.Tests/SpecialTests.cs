@@ -45,9 +45,7 @@ namespace Game.Tests
 		{
 			using (var run = new HostRun(Upgraded))
 			{
-				var heard = new List<string>();
-				Messenger.AddListener(name, () => heard.Add(name));
-				Messenger.AddListener("JustHit", () => heard.Add("JustHit"));
+				var heard = HostRun.Listen(name, "JustHit");
 				Meet(run, name);
 				var ball = GameHost.Find("Ball");
 				int gold = MainGameController.Instance.Player.moneyEarnedThisRound;
@@ -86,9 +84,7 @@ namespace Game.Tests
 		{
 			using (var run = new HostRun("int\tGV\t0\nint\tMBTI\t1\nint\tslamPotion\t2\n"))
 			{
-				var heard = new List<string>();
-				Messenger.AddListener("slamPotion", () => heard.Add("slamPotion"));
-				Messenger.AddListener("SLAM_POTION", () => heard.Add("SLAM_POTION"));
+				var heard = HostRun.Listen("slamPotion", "SLAM_POTION");
 				run.Run("wait 1", "click Play", "wait 1", "tap", "wait 1.5", "tap", "wait 0.1");
 				var ball = GameHost.Find("Ball").GetComponent<BallMovement>();
 				Assert.Equal(0, ball.currentAvailableSlam);
@@ -109,8 +105,7 @@ namespace Game.Tests
 		{
 			using (var run = new HostRun("int\tGV\t0\nint\trocket\t1\n"))
 			{
-				var heard = new List<string>();
-				Messenger.AddListener("rocket", () => heard.Add("rocket"));
+				var heard = HostRun.Listen("rocket");
 				run.Run("wait 1", "click Play", "wait 1", "tap", "wait 3");
 				var ball = GameHost.Find("Ball").GetComponent<BallMovement>();
 				float speed = ball.Speed;
@@ -130,9 +125,6 @@ namespace Game.Tests
 			{
 				using (var run = new HostRun(prefs, seed))
 				{
-					var met = new List<string>();
-					foreach (var type in System.Enum.GetNames(typeof(HelperClasses.SpecialTypes)))
-						Messenger.AddListener(type, () => met.Add(type));
 					run.Run("wait 1", "click Play", "wait 1", "tap");
 					var spawned = new List<string>();
 					for (int i = 0; i < 60; i++)
