@@ -306,6 +306,18 @@ namespace Host
 			faceoff.LeftBanner = manager.GKLeftBanner;
 			faceoff.RightBanner = Widget<UISprite>("RightBanner", manager.KeeperFaceOffScreen.transform);
 			faceoff.GoalKeeperHead = manager.GK;
+			var faceoffBack = Make("Back", manager.KeeperFaceOffScreen.transform);
+			faceoffBack.AddComponent<MeshRenderer>();
+			var backColor = faceoffBack.AddComponent<ChangeGoalkeeperBackColor>();
+			backColor.Red = new Material { name = "FaceoffRed" };
+			backColor.Blue = new Material { name = "FaceoffBlue" };
+			foreach (var menu in new[] { manager.KeeperFaceOffScreen, manager.ReviveMenu, manager.HeadStartMenu })
+			{
+				var gems = Make("Gems", menu.transform);
+				Widget<UISlicedSprite>("Icon", gems.transform).spriteName = "gem";
+				Widget<UILabel>("Count", gems.transform);
+				gems.AddComponent<DiamondIndicatorScript>().blueAtlas = blueAtlas;
+			}
 			Clips(manager.KeeperFaceOffScreen, ("FaceoffAnimationa", 2, "FACEOFF_ANIM_END"));
 			manager.MahdavikiaShowOff = Panel("MahdavikiaShowOff", ui.transform, false);
 			manager.MahdavikiaShowOff.AddComponent<Animation>();
