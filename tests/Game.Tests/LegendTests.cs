@@ -91,5 +91,22 @@ namespace Game.Tests
 				Assert.True(MainGameController.Instance.Player.CurrentRunDistanceTravelled > 0);
 			}
 		}
+
+		[Fact]
+		public void TheReviveOffersEndButtonEndsTheShot()
+		{
+			using (var run = new HostRun(RedWithGems))
+			{
+				run.Run("wait 1", "click Play", "wait 1", "tap");
+				run.WaitFor("keeper: Resistance");
+				for (int i = 0; i < 25; i++) run.Host.Run("tap");
+				run.WaitFor("UI Root/ReviveMenu/ButtonEnd");
+				run.Run("click ButtonEnd", "wait 0.1");
+				var screen = run.Host.Run("show");
+				Assert.Contains("state: EndResults", screen);
+				Assert.DoesNotContain("UI Root/ReviveMenu", screen);
+				Assert.Contains("gems: 2", screen);
+			}
+		}
 	}
 }

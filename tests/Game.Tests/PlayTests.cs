@@ -57,6 +57,8 @@ namespace Game.Tests
 				Assert.Contains("SuperShoot.LeaderBoard.LeaderBoardWrapper.GetData", run.Log);
 				// Levels were gained: the popup shows the shop items unlocked at the new level.
 				Assert.Contains("UI Root/EndLevelScreen/Panel/LevelUpPopUp/Grid/UnlockedItem(Clone): maxspeed", run.WaitFor("LevelUpPopUp/Grid/UnlockedItem(Clone)"));
+				run.Run("click LevelUpPopUp/Close");
+				Assert.DoesNotContain("LevelUpPopUp", run.Host.Run("show"));
 
 				string best = screen.Split('\n').First(l => l.StartsWith("best: "));
 				run.Restart();
