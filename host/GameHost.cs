@@ -136,7 +136,11 @@ namespace Host
 			// "PATH#N": the N-th active object of that path, for the tiles a script made from one prefab.
 			int hash = path.LastIndexOf('#');
 			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out int n))
-				return Runtime.SceneObjects().Where(g => g.activeInHierarchy && (PathOf(g) == path.Substring(0, hash) || PathOf(g).EndsWith("/" + path.Substring(0, hash)))).Skip(n - 1).FirstOrDefault();
+			{
+				string wanted = path.Substring(0, hash);
+				return Runtime.SceneObjects().Where(g => g.activeInHierarchy).Select(g => (go: g, at: PathOf(g)))
+					.Where(p => p.at == wanted || p.at.EndsWith("/" + wanted)).Select(p => p.go).Skip(n - 1).FirstOrDefault();
+			}
 			var all = Runtime.SceneObjects().ToList();
 			var byPath = all.Where(g => PathOf(g) == path).ToList();
 			if (byPath.Count == 0) byPath = all.Where(g => g.name == path).ToList();
@@ -166,27 +170,25 @@ namespace Host
 			});
 		}
 
+		/// <summary>The active state's name; a sub-state is listed after its parent, so the last one is innermost.</summary>
+		static string Active<T>(Func<T, bool> isActive) where T : struct, Enum
+		{
+			return Enum.GetValues(typeof(T)).Cast<T>().Where(isActive).Select(s => s.ToString()).LastOrDefault();
+		}
+
 		public string Show()
 		{
 			var sb = new StringBuilder();
 			sb.AppendLine("scene: " + Application.loadedLevel);
 			var mgc = MainGameController.Instance;
 			if (mgc != null)
-			{
-				var state = Enum.GetValues(typeof(HelperClasses.MainGameManagerStates)).Cast<HelperClasses.MainGameManagerStates>()
-					.Where(s => mgc.IsActiveState(s)).Select(s => s.ToString()).FirstOrDefault();
-				sb.AppendLine("state: " + state);
-			}
+				sb.AppendLine("state: " + Active<HelperClasses.MainGameManagerStates>(mgc.IsActiveState));
 			var ballObject = Application.loadedLevel == 4 ? GameObject.FindGameObjectWithTag("Player") : null;
 			var ball = ballObject == null ? null : ballObject.GetComponent<BallMovement>();
 			if (ball != null)
 			{
-				var ballState = Enum.GetValues(typeof(HelperClasses.BallStates)).Cast<HelperClasses.BallStates>()
-					.Where(s => ball.IsActiveState(s)).Select(s => s.ToString()).LastOrDefault();
-				sb.AppendLine("ball: " + ballState);
-				var keeper = Enum.GetValues(typeof(HelperClasses.GoalKeeperStates)).Cast<HelperClasses.GoalKeeperStates>()
-					.Where(s => ball.goalKeeperManager != null && ball.goalKeeperManager.IsActiveState(s)).Select(s => s.ToString()).LastOrDefault();
-				sb.AppendLine("keeper: " + keeper);
+				sb.AppendLine("ball: " + Active<HelperClasses.BallStates>(ball.IsActiveState));
+				sb.AppendLine("keeper: " + (ball.goalKeeperManager == null ? null : Active<HelperClasses.GoalKeeperStates>(ball.goalKeeperManager.IsActiveState)));
 			}
 			if (mgc != null && mgc.Player != null)
 			{

@@ -12,9 +12,6 @@ namespace Host
 	/// </summary>
 	public static class PlayMenus
 	{
-		static AudioClip Clip(string name) { return new AudioClip { name = name }; }
-		static UIAtlas Atlas(string name) { return Runtime.MakePrefab(new GameObject(name)).AddComponent<UIAtlas>(); }
-
 		static UILabel Label(string name, Transform parent, string text = "")
 		{
 			var label = Widget<UILabel>(name, parent);
@@ -55,9 +52,7 @@ namespace Host
 
 			// The revive offer: its gem button, the end button and the six second timer.
 			var useGem = manager.ReviveMenu.transform.FindChild("ButtonUseGem").gameObject.AddComponent<UseGemForAbedzadeh>();
-			useGem.notEnoughLabel = Label("NotEnough", manager.ReviveMenu.transform, "الماس كافي نيست").gameObject;
-			useGem.notEnoughLabel.AddComponent<NotEnoughLabelFade>();
-			useGem.notEnoughLabel.SetActive(false);
+			useGem.notEnoughLabel = PlayScene.NotEnough(manager.ReviveMenu.transform);
 			var end = manager.GKEndBtn.gameObject.AddComponent<SkipToEndScreen>();
 			Label("Timer", manager.ReviveMenu.transform).gameObject.AddComponent<AbedzadehTimer>().ske = end;
 

@@ -6,11 +6,6 @@ using static Host.Scenes;
 namespace Host
 {
 	/// <summary>
-	/// Scene 4, the play scene: the ball, the avatar, the UI that UIManager switches, the
-	/// backgrounds, the spawner with the goalkeeper manager, and the pools. Tuning values are plain
-	/// where the real ones are unknown.
-	/// </summary>
-	/// <summary>
 	/// Where the keeper's art and the face-off screen had their animation events go: to the keeper
 	/// manager's PushEvent.
 	/// </summary>
@@ -20,11 +15,13 @@ namespace Host
 		void PushEvent(string evt) { manager.PushEvent(evt); }
 	}
 
+	/// <summary>
+	/// Scene 4, the play scene: the ball, the avatar, the UI that UIManager switches, the
+	/// backgrounds, the spawner with the goalkeeper manager, and the pools. Tuning values are plain
+	/// where the real ones are unknown.
+	/// </summary>
 	public static class PlayScene
 	{
-		static AudioClip Clip(string name) { return new AudioClip { name = name }; }
-		static UIAtlas Atlas(string name) { return Runtime.MakePrefab(new GameObject(name)).AddComponent<UIAtlas>(); }
-
 		static GameObject Panel(string name, Transform parent, params string[] children) { return Panel(name, parent, true, children); }
 
 		static GameObject Panel(string name, Transform parent, bool active, params string[] children)
@@ -35,7 +32,7 @@ namespace Host
 		}
 
 		/// <summary>The "not enough gems" label that fades by itself.</summary>
-		static GameObject NotEnough(Transform parent)
+		internal static GameObject NotEnough(Transform parent)
 		{
 			var label = Widget<UILabel>("NotEnough", parent);
 			label.text = "الماس كافي نيست";

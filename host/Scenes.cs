@@ -29,7 +29,8 @@ namespace Host
 			return go;
 		}
 
-		static AudioClip Clip(string name) { return new AudioClip { name = name }; }
+		/// <summary>A placeholder clip: the art is not here.</summary>
+		public static AudioClip Clip(string name) { return new AudioClip { name = name }; }
 
 		/// <summary>A tappable widget: a collider for NGUI's tap and a sprite.</summary>
 		public static GameObject Button(string name, Transform parent, string sprite = null)
@@ -46,7 +47,7 @@ namespace Host
 		}
 
 		/// <summary>An atlas is art kept outside the scene, as a prefab.</summary>
-		static UIAtlas Atlas(string name) { return Runtime.MakePrefab(new GameObject(name)).AddComponent<UIAtlas>(); }
+		public static UIAtlas Atlas(string name) { return Runtime.MakePrefab(new GameObject(name)).AddComponent<UIAtlas>(); }
 
 		/// <summary>The camera whose AudioSource plays the music.</summary>
 		static void Camera()

@@ -114,7 +114,8 @@ public class TutorialController : MonoBehaviour
 			ballMovement = FindObjectOfType<BallMovement>();
 		if (shopManager == null)
 			shopManager = FindObjectOfType<ShopManager>();
-		menuButtonHandlers = FindObjectsOfType<MenuButtonHandler>().ToList();
+		if (menuButtonHandlers.Count == 0 || menuButtonHandlers[0] == null)
+			menuButtonHandlers = FindObjectsOfType<MenuButtonHandler>().ToList();
 
 		if (!isActivated && tutorialUpdateEvent != null)
 			tutorialUpdateEvent();

@@ -58,6 +58,13 @@ namespace Game.Tests
 			throw new Xunit.Sdk.XunitException("no \"" + text + "\" in " + seconds + " s:\n" + Host.Run("show"));
 		}
 
+		/// <summary>Waits for the keeper's resistance and taps through it.</summary>
+		public void TapPastTheKeeper()
+		{
+			WaitFor("keeper: Resistance");
+			for (int i = 0; i < 25; i++) Host.Run("tap");
+		}
+
 		/// <summary>A start of the game again on the same data folder.</summary>
 		public void Restart(int seed = 0) { Host.Run("quit"); Host = new GameHost(Data, seed, "http://127.0.0.1:9/"); }
 

@@ -20,8 +20,7 @@ namespace Game.Tests
 				var faceOff = run.WaitFor("UI Root/KeeperFaceOff/GK: vs_head_gk_0");
 				Assert.Contains("ball: GoalKeeperChallenge", faceOff);
 				Assert.Equal(0, Object.FindObjectOfType<UIBackManager>().activeTheme);
-				run.WaitFor("keeper: Resistance");
-				for (int i = 0; i < 25; i++) run.Host.Run("tap");
+				run.TapPastTheKeeper();
 				run.Run("wait 2");
 				var screen = run.Host.Run("show");
 				Assert.Contains("keeper: Idle", screen);
@@ -57,8 +56,7 @@ namespace Game.Tests
 			{
 				var heard = HostRun.Listen("GK");
 				run.Run("wait 1", "click Play", "wait 1", "tap");
-				run.WaitFor("keeper: Resistance");
-				for (int i = 0; i < 25; i++) run.Host.Run("tap");
+				run.TapPastTheKeeper();
 				var offer = run.WaitFor("UI Root/ReviveMenu/ButtonUseGem/TextLabel: 1");
 				Assert.Contains("ball: ShotEnded", offer);
 				int gems = MainGameController.Instance.Player.currentGems;
@@ -98,8 +96,7 @@ namespace Game.Tests
 			using (var run = new HostRun(RedWithGems))
 			{
 				run.Run("wait 1", "click Play", "wait 1", "tap");
-				run.WaitFor("keeper: Resistance");
-				for (int i = 0; i < 25; i++) run.Host.Run("tap");
+				run.TapPastTheKeeper();
 				run.WaitFor("UI Root/ReviveMenu/ButtonEnd");
 				run.Run("click ButtonEnd", "wait 0.1");
 				var screen = run.Host.Run("show");

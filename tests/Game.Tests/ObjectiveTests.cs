@@ -65,8 +65,7 @@ namespace Game.Tests
 
 				run.Run("click Close", "click PlayButton", "wait 0.5", "click Midfielder", "wait 3");
 				Assert.Contains("Objective2=1", run.Host.Run("prefs"));
-				run.WaitFor("keeper: Resistance");
-				for (int i = 0; i < 25; i++) run.Host.Run("tap");
+				run.TapPastTheKeeper();
 				run.WaitFor("keeper: Idle");
 				Assert.Contains("Objective1=1", run.Host.Run("prefs"));
 			}

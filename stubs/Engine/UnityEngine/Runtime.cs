@@ -247,9 +247,13 @@ namespace UnityEngine
 		/// Start for the behaviours enabled since the last frame, as Unity calls it before the next
 		/// frame's input reaches them.
 		/// </summary>
-		public static void StartPending()
+		public static void StartPending() { Start(Behaviours()); }
+
+		static List<MonoBehaviour> Behaviours() { return SceneObjects().SelectMany(g => g.GetComponents<MonoBehaviour>()).ToList(); }
+
+		static void Start(List<MonoBehaviour> behaviours)
 		{
-			foreach (var mb in SceneObjects().SelectMany(g => g.GetComponents<MonoBehaviour>()).ToList())
+			foreach (var mb in behaviours)
 				if (Live(mb) && !mb.started) { mb.started = true; Send(mb, "Start"); }
 		}
 
@@ -258,8 +262,8 @@ namespace UnityEngine
 		{
 			Time.Advance();
 			Input.BeginFrame();
-			StartPending();
-			var behaviours = SceneObjects().SelectMany(g => g.GetComponents<MonoBehaviour>()).ToList();
+			var behaviours = Behaviours();
+			Start(behaviours);
 			Triggers();
 			foreach (var mb in behaviours) if (Live(mb) && mb.started) Send(mb, "FixedUpdate");
 			foreach (var mb in behaviours) if (Live(mb) && mb.started) Send(mb, "Update");
