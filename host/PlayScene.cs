@@ -330,7 +330,7 @@ namespace Host
 			manager.LeaderBoardPanel = Panel("LeaderBoardPanel", ui.transform);
 
 			var back = Make("UIBackground", tag: "UIBACKGROUND").AddComponent<UIBackManager>();
-			back.themes = Enumerable.Range(0, 3).Select(i => Make("Theme" + i, back.transform)).ToList();
+			back.themes = Enumerable.Range(0, 9).Select(i => Make("Theme" + i, back.transform)).ToList();
 			var environment = Make("Background", tag: "BACKGROUND_ANCHOR").AddComponent<EnvironmentBackgroundManager>();
 			environment.themeMusics = new List<AudioClip> { Clip("Theme0Music"), Clip("Theme1Music"), Clip("Theme2Music") };
 			environment.themeStartDistances = new List<float> { 0, 20000, 40000 };
@@ -355,7 +355,7 @@ namespace Host
 				distanceToPlace = 6000 * i - 1000,
 				speedToPass = Enumerable.Range(0, 12).Select(l => 500 + 100 * i - 20 * l).ToList(),
 				minSpeedToAutoPass = 1100,
-				speedReduction = Enumerable.Range(0, 12).Select(l => 0.3f - 0.02f * l).ToList(),
+				speedReduction = Enumerable.Range(0, 12).Select(l => 150f - 10 * l).ToList(),
 				TapsNeededToFill = 10, minTapsNeededToFill = 5, maxTapsNeededToFill = 15,
 				DecreaseRatio = 0.004f, duration = 3, DayiSpeedBoost = 300,
 			}).ToList();
@@ -404,12 +404,18 @@ namespace Host
 			motorFan.minimumPerfectStart = 0.5f;
 			motorFan.maxPerfectStart = 0.8f;
 			motorFan.increaseRatio = 0.02f;
+			motorFan.highSpeedBonus = 400;
+			motorFan.medSpeedBonus = 250;
+			motorFan.lowSpeedBonus = 100;
 			motorFan.motorSounds = new MotorFanAudios { motroIdle = Clip("motorIdle"), motorRise = Clip("motorRise"), motorEnd = Clip("motorEnd"), Shoot = Clip("shoot") };
 			var boogh = Pickup<BooghAli>("BooghAli", HelperClasses.SpecialTypes.BooghAli);
 			boogh.booghBaseTime = 0.4f;
 			boogh.booghRandomness = 0.2f;
 			boogh.booghCorrentTime = 0.5f;
 			boogh.cooldownBetweenBooghs = 0.3f;
+			boogh.highSpeedBonusPercent = 1f / 3;
+			boogh.medSpeedBonusPercent = 0.2f;
+			boogh.lowSpeedBonusPercent = 0.05f;
 			boogh.booghAudio = new BooghAliAudios { boogh_1 = Sounds("boogh1_", 3), boogh_2 = Sounds("boogh2_", 3), boogh_3 = Sounds("boogh3_", 3), bc_1 = Clip("bc1"), bc_2 = Clip("bc2") };
 			var kite = Pickup<Kite>("Kite", HelperClasses.SpecialTypes.Kite, ("runSlow_copy", 1, null), ("runFast_copy", 1, null));
 			var specials = new Special[] { klose, kagero, lampard, motorFan, boogh, kite };

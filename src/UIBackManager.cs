@@ -23,7 +23,7 @@ public class UIBackManager : MonoBehaviour
 
 	public void changeTheme(int theme)
 	{
-		activeTheme = themes.Count > 0 ? theme % themes.Count : theme;
+		activeTheme = theme;
 		for (int i = 0; i < themes.Count; i++)
 		{
 			themes[i].SetActive(i == activeTheme);

@@ -20,6 +20,9 @@ namespace Game.Tests
 				var faceOff = run.WaitFor("UI Root/KeeperFaceOff/GK: vs_head_gk_0");
 				Assert.Contains("ball: GoalKeeperChallenge", faceOff);
 				Assert.Equal(0, Object.FindObjectOfType<UIBackManager>().activeTheme);
+				var ball = GameHost.Find("Ball").GetComponent<BallMovement>();
+				float before = ball.Speed, after = 0;
+				Messenger.AddListener("BeatKeeper", () => after = ball.Speed);
 				run.TapPastTheKeeper();
 				run.Run("wait 2");
 				var screen = run.Host.Run("show");
@@ -28,13 +31,15 @@ namespace Game.Tests
 				Assert.Equal(new[] { "BeatKeeper" }, heard);
 				Assert.Equal(1, MainGameController.Instance.Player.currentGoalKeeperIndex);
 				Assert.NotEqual(0, Object.FindObjectOfType<UIBackManager>().activeTheme);
+				// The goal costs a share of the speed.
+				Assert.True(after < before * 0.9f);
 			}
 		}
 
 		[Fact]
-		public void TheStrikerForAGemScoresWithoutTaps()
+		public void TheStrikerForAGemScoresWithoutTapsAndEachGoalMovesTheBackgroundOn()
 		{
-			using (var run = new HostRun(RedWithGems))
+			using (var run = new HostRun("int\tGV\t0\nint\tCHM\t3\n"))
 			{
 				var heard = HostRun.Listen("Striker", "BeatKeeper");
 				run.Run("wait 1", "click Play", "wait 1", "tap");
@@ -46,6 +51,14 @@ namespace Game.Tests
 				Assert.DoesNotContain("UI Root/KageroBar", run.WaitFor("keeper: Resistance"));
 				run.WaitFor("keeper: Idle");
 				Assert.Equal(new[] { "Striker", "BeatKeeper" }, heard);
+				for (int i = 0; i < 2; i++)
+				{
+					run.WaitFor("UI Root/KeeperFaceOff/STButton");
+					run.Run("click STButton");
+					run.WaitFor("keeper: Idle");
+				}
+				// Themes 1 to 8 follow each other; 0 is the keeper's own.
+				Assert.Equal(3, Object.FindObjectOfType<UIBackManager>().activeTheme);
 			}
 		}
 

@@ -73,6 +73,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EveryUpgradeTheGameReadsIsSoldABoughtSpecialComesAndBounceCountsForItsObjective()
+		{
+			using (var run = new HostRun("int\tGV\t0\nint\tjumpToShop\t1\nint\tCM\t100\nint\tCHM\t3\nint\tObjectivePackNumber\t2\n"))
+			{
+				run.Run("wait 1", "click Play", "wait 1");
+				var shop = Object.FindObjectOfType<ShopManager>();
+				Assert.Equal(System.Enum.GetValues(typeof(HelperClasses.BallUpgradeItems)).Length, shop.ballUpgrades.Length);
+				Assert.Equal(System.Enum.GetValues(typeof(HelperClasses.SpecialUpgradeItems)).Length, shop.specialUpgrades.Length);
+				run.Run("click Category(Clone)#2", "click Item(Clone)#3", "click ButtonDimond");
+				Assert.Contains("LampardLvl=1", run.Host.Run("prefs"));
+				run.Run("click Close", "click Category(Clone)#1", "click Item(Clone)#5", "click ButtonGold");
+				var prefs = run.Host.Run("prefs");
+				Assert.Contains("bounceLvl=1", prefs);
+				Assert.Contains("Objective1=1", prefs);
+
+				run.Run("click Close", "click PlayButton", "wait 1", "tap");
+				var spawned = new HashSet<string>();
+				for (int i = 0; i < 60; i++)
+				{
+					run.Run("wait 0.25");
+					foreach (var special in Object.FindObjectsOfType<Special>()) spawned.Add(special.name);
+				}
+				Assert.Equal(new[] { "Lampard(Clone)" }, spawned);
+			}
+		}
+
+		[Fact]
 		public void GemsBuyAndTooFewOpenTheBank()
 		{
 			using (var run = Shop(0, 3))

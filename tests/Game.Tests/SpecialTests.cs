@@ -79,6 +79,29 @@ namespace Game.Tests
 			Assert.True(speeds[1] > speeds[0]);
 		}
 
+		/// <summary>
+		/// With its mark at 0.6, a hold begun 2.55 s into the charge is just under the mark when the
+		/// time runs out; a hold from the start runs the bar over.
+		/// </summary>
+		[Fact]
+		public void AMotorFanHeldJustUnderItsMarkGivesMoreSpeedThanOneHeldPastIt()
+		{
+			float SpeedAfter(string wait)
+			{
+				using (var run = new HostRun(Upgraded))
+				{
+					var fan = (MotorFan)Meet(run, "MotorFan");
+					fan.minimumPerfectStart = fan.maxPerfectStart = 0.6f;
+					var ball = GameHost.Find("Ball").GetComponent<BallMovement>();
+					while (ball.ActiveSpecial == null) run.Run("wait 0.017");
+					run.Run(wait, "hold 1");
+					Assert.Null(ball.ActiveSpecial);
+					return ball.Speed;
+				}
+			}
+			Assert.True(SpeedAfter("wait 2.55") > SpeedAfter("wait 0") + 100);
+		}
+
 		[Fact]
 		public void ASlamPotionRefillsTheSlamsThenCoolsDown()
 		{
