@@ -112,13 +112,20 @@ public class TutorialController : MonoBehaviour
 		// The scene's parts are looked up again after every load.
 		if (ballMovement == null)
 			ballMovement = FindObjectOfType<BallMovement>();
+		// The shop is handed on once its Start has made the item tiles.
 		if (shopManager == null)
-			shopManager = FindObjectOfType<ShopManager>();
+			shopManager = FindObjectsOfType<ShopManager>().FirstOrDefault(s => s.itemObjects != null);
 		if (menuButtonHandlers.Count == 0 || menuButtonHandlers[0] == null)
 			menuButtonHandlers = FindObjectsOfType<MenuButtonHandler>().ToList();
 
-		if (!isActivated && tutorialUpdateEvent != null)
-			tutorialUpdateEvent();
+		// Once a tip shows, no other tip checks its moment in this frame.
+		if (tutorialUpdateEvent != null)
+			foreach (Action check in tutorialUpdateEvent.GetInvocationList())
+			{
+				if (isActivated)
+					break;
+				check();
+			}
 	}
 
 	/// <summary>

@@ -58,6 +58,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheConsumableTipWaitsForTheItemsCategoryWithoutAnError()
+		{
+			using (var run = new HostRun(HostRun.TipsSeen.Replace("int\tConsumable\t1\n", "") + "int\tGV\t0\nint\tjumpToShop\t1\nint\tMBTI\t2\n", tips: true))
+			{
+				run.Run("wait 1", "click Play", "wait 1");
+				Assert.DoesNotContain("TutorialController/Panel", run.Host.Run("show"));
+				Assert.DoesNotContain("Exception", run.Log);
+				run.Run("click Category(Clone)#3", "wait 0.1");
+				Assert.Contains("TutorialController/Panel/Image: consumable", run.Host.Run("show"));
+			}
+		}
+
+		[Fact]
 		public void ADefenderHitTakesDownATipShownInFlight()
 		{
 			using (var run = new HostRun(HostRun.TipsSeen.Replace("int\tKakeroYuga\t1\n", "") + "int\tGV\t0\nint\tkageroYougaLvl\t1\n", tips: true))
@@ -74,6 +87,22 @@ namespace Game.Tests
 				Assert.True(hits > 0);
 				Assert.False(TutorialController.Instance.isActivated);
 				Assert.DoesNotContain("TutorialController/Panel", run.Host.Run("show"));
+			}
+		}
+
+		[Fact]
+		public void TwoTipsDueInOneFrameComeOneAfterTheOtherAndPayOneGem()
+		{
+			using (var run = new HostRun(HostRun.TipsSeen.Replace("int\tGoalKeerper\t1\nint\tStriker\t1\n", "") + "int\tGV\t0\nstring\tFirstKeeperSeen\tTrue\n", tips: true))
+			{
+				run.Run("wait 1", "click Play", "wait 1", "tap");
+				run.WaitFor("TutorialController/Panel/Image: goalkeerper");
+				Assert.DoesNotContain("Striker", run.Host.Run("prefs"));
+				run.Run("click TutorialController", "wait 0.1");
+				Assert.Contains("TutorialController/Panel/Image: legends", run.Host.Run("show"));
+				run.Run("click TutorialController", "wait 1");
+				Assert.DoesNotContain("TutorialController/Panel", run.Host.Run("show"));
+				Assert.Equal(1, MainGameController.Instance.Player.currentGems);
 			}
 		}
 
