@@ -35,13 +35,13 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData("MiroslavKlose", "wait 0.2", null)]
-		[InlineData("KakeroYuga", "tap", "UI Root/KageroBar/Value")]
-		[InlineData("Lampard", "swipe", null)]
-		[InlineData("MotorFan", "hold 0.2", "UI Root/MotorBar/Indicator")]
-		[InlineData("BooghAli", "tap", "UI Root/BooghBar/Boogh1")]
-		[InlineData("Kite", "tap", null)]
-		public void ASpecialTakesTheBallOverAndHandsItBack(string name, string action, string bar)
+		[InlineData("MiroslavKlose", "wait 0.2", null, 2.5f)]
+		[InlineData("KakeroYuga", "tap", "UI Root/KageroBar/Value", 8)]
+		[InlineData("Lampard", "swipe", null, 8)]
+		[InlineData("MotorFan", "hold 0.2", "UI Root/MotorBar/Indicator", 8)]
+		[InlineData("BooghAli", "tap", "UI Root/BooghBar/Boogh1", 8)]
+		[InlineData("Kite", "tap", null, 8)]
+		public void ASpecialTakesTheBallOverAndHandsItBack(string name, string action, string bar, float seconds)
 		{
 			using (var run = new HostRun(Upgraded))
 			{
@@ -56,7 +56,8 @@ namespace Game.Tests
 				Assert.Equal(name, heard.First());
 				if (name == "Lampard") Assert.Equal(0.1f, Time.timeScale);
 				for (int i = 0; i < 5; i++) run.Run(action);
-				run.Run("wait 8");
+				// Klose hands the ball back when his time is up, before the keeper would take it.
+				run.Run("wait " + seconds);
 				Assert.DoesNotContain("ball: SpecialControlled", run.Host.Run("show"));
 				Assert.Null(ball.GetComponent<BallMovement>().ActiveSpecial);
 				Assert.Equal(1f, Time.timeScale);
