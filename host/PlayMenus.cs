@@ -240,7 +240,7 @@ namespace Host
 			bankItem.blueAtlas = blueAtlas;
 			var bazaar = Make("Bazaar", tag: "BAZAAR_CONTROLLER");
 			bazaar.AddComponent<Bazaar_IABAndroidManager>();
-			bazaar.AddComponent<Beldatia.Bazaar_IAB>().messageLabel = Label("Message", bank.transform);
+			bazaar.AddComponent<Beldatia.Bazaar_IAB>();
 
 			// The objectives panel.
 			var objectives = manager.ObjectiveMenu.AddComponent<PanelObjectiveHandler>();

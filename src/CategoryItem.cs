@@ -20,12 +20,8 @@ public class CategoryItem : MonoBehaviour
 
 	public bool upgradeAvailable
 	{
-		get { return upgradeIndicator != null && upgradeIndicator.activeSelf; }
-		set
-		{
-			if (upgradeIndicator != null)
-				upgradeIndicator.SetActive(value);
-		}
+		get { return upgradeIndicator.activeSelf; }
+		set { upgradeIndicator.SetActive(value); }
 	}
 
 	void OnClick()

@@ -37,8 +37,7 @@ public class LaunchGaugeController : MonoBehaviour
 		position += (rising ? 1 : -1) * gaugeSpeed * Time.deltaTime;
 		if (position >= 1) { position = 1; rising = false; }
 		if (position <= 0) { position = 0; rising = true; }
-		if (gauge != null)
-			gauge.fillAmount = position;
+		gauge.fillAmount = position;
 	}
 
 	/// <summary>

@@ -96,7 +96,7 @@ public class PlayerAvatar : BaseBrain
 		{
 			base.Enter();
 			avatar = (PlayerAvatar)mOwner;
-			if (avatar.transform.position.x < avatar.ball.transform.position.x && avatar.goalKeeperManager != null)
+			if (avatar.transform.position.x < avatar.ball.transform.position.x)
 			{
 				GoalKeeperParams keeper = avatar.goalKeeperManager.goalKeepers[avatar.goalKeeperManager.currentGoalKeeperIndex];
 				avatar.transform.position = new Vector3(keeper.distanceToPlace, avatar.transform.position.y, avatar.transform.position.z);
@@ -107,7 +107,7 @@ public class PlayerAvatar : BaseBrain
 		{
 			avatar.Speed = Mathf.Min(avatar.Speed + avatar.runAcceleration * Time.deltaTime, avatar.maxRunSpeed);
 			avatar.transform.position += new Vector3(avatar.Speed * Time.deltaTime, 0, 0);
-			if (avatar.ball.transform.position.x >= avatar.transform.position.x && avatar.goalKeeperManager != null)
+			if (avatar.ball.transform.position.x >= avatar.transform.position.x)
 			{
 				avatar.goalKeeperManager.PushEvent("INIT");
 				PushEvent("VOLLEY");
@@ -128,14 +128,13 @@ public class PlayerAvatar : BaseBrain
 		{
 			base.Enter();
 			((PlayerAvatar)mOwner).Speed = 0;
-			if (mOwner.GetComponentInChildren<Animation>() != null)
-				mOwner.GetComponentInChildren<Animation>().Play("shoot");
+			mOwner.GetComponentInChildren<Animation>().Play("shoot");
 		}
 
 		public override void Update()
 		{
 			PlayerAvatar avatar = (PlayerAvatar)mOwner;
-			if (m_state_machine.IsEventFired("ANIM_BALL_SHOT") && avatar.goalKeeperManager != null)
+			if (m_state_machine.IsEventFired("ANIM_BALL_SHOT"))
 				avatar.goalKeeperManager.PushEvent("ANIM_BALL_SHOT");
 		}
 	}

@@ -143,20 +143,15 @@ public class TutorialController : MonoBehaviour
 			Time.timeScale = 0f;
 
 		showPanel(true);
-		if (tutorialImage != null)
-			tutorialImage.spriteName = tutorial.tutorialImageName;
-		if (tutorialDescription != null)
-			tutorialDescription.text = ArabicFixer.Fix(tutorial.tutorialDescription);
-		if (tutorialArrow != null)
+		tutorialImage.spriteName = tutorial.tutorialImageName;
+		tutorialDescription.text = ArabicFixer.Fix(tutorial.tutorialDescription);
+		tutorialArrow.gameObject.SetActive(target != null);
+		tutorialArrow.target = target;
+		tutorialArrow.tutorialArrowPosition = tutorial.arrowPosition;
+		if (target != null)
 		{
-			tutorialArrow.gameObject.SetActive(target != null);
-			tutorialArrow.target = target;
-			tutorialArrow.tutorialArrowPosition = tutorial.arrowPosition;
-			if (target != null)
-			{
-				tutorialArrow.SetPosition();
-				tutorialArrow.transform.position = target.transform.position + tutorialArrow.transform.localPosition;
-			}
+			tutorialArrow.SetPosition();
+			tutorialArrow.transform.position = target.transform.position + tutorialArrow.transform.localPosition;
 		}
 	}
 
@@ -196,11 +191,9 @@ public class TutorialController : MonoBehaviour
 
 	private void showPanel(bool show)
 	{
-		if (tutorialPanel != null)
-			tutorialPanel.SetActive(show);
-		if (!show && tutorialArrow != null)
+		tutorialPanel.SetActive(show);
+		if (!show)
 			tutorialArrow.gameObject.SetActive(false);
-		if (GetComponent<BoxCollider>() != null)
-			GetComponent<BoxCollider>().enabled = show;
+		GetComponent<BoxCollider>().enabled = show;
 	}
 }

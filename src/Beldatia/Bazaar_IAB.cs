@@ -7,22 +7,15 @@ namespace Beldatia
 	/// </summary>
 	public class SkuDetails
 	{
-		public string productId;
-		public string price;
-		public string title;
-		public string description;
 	}
 
 	/// <summary>
 	/// The game's wrapper over the store's billing plug-in (on the object tagged
 	/// BAZAAR_CONTROLLER): a paid purchase adds its gems and saves them; any other answer adds
-	/// nothing and tells the player.
+	/// nothing and is logged.
 	/// </summary>
 	public class Bazaar_IAB : MonoBehaviour
 	{
-		public UILabel messageLabel;
-		public string notPaidMessage = "خرید انجام نشد";
-
 		private string pendingSku;
 		private int pendingGems;
 
@@ -57,8 +50,6 @@ namespace Beldatia
 		void purchaseFailed(string error)
 		{
 			Debug.Log(error);
-			if (messageLabel != null)
-				messageLabel.text = ArabicSupport.ArabicFixer.Fix(notPaidMessage);
 			pendingSku = null;
 		}
 	}

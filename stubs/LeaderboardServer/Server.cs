@@ -49,9 +49,8 @@ namespace LeaderboardServer
 			int league = League(m);
 			return new Dictionary<string, object>
 			{
-				["memberName"] = m.name, ["leagueName"] = "League " + league, ["leagueId"] = league,
-				["index"] = Table(league).ToList().IndexOf(m) + 1, ["level"] = m.level, ["distance"] = m.distance,
-				["gameName"] = m.gameKey, ["gameKey"] = m.gameKey, ["topGamers"] = 0,
+				["memberName"] = m.name, ["leagueId"] = league, ["index"] = Table(league).ToList().IndexOf(m) + 1,
+				["distance"] = m.distance, ["gameKey"] = m.gameKey,
 			};
 		}
 

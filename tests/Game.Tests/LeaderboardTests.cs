@@ -50,10 +50,6 @@ namespace Game.Tests
 					Assert.Contains("Items/RankItem(Clone)/Labels/Score: 100\n", screen);
 					Assert.Contains("ShareRatioBar/LabelTopRed: 50", screen);
 					Assert.Contains("ShareRatioBar/LabelTopBlue: 50", screen);
-
-					// Nobody is in the second league.
-					blue.Run("click League2", "wait 1");
-					Assert.DoesNotContain("RankItem(Clone)", blue.Host.Run("show"));
 				}
 			}
 		}

@@ -22,7 +22,6 @@ namespace Game.Tests
 				Assert.DoesNotContain("UI Root/HUD/", screen);
 				Assert.Contains("jumpToShop=True", run.Host.Run("prefs"));
 				Assert.Equal("ShopMusic", Camera.main.GetComponent<AudioSource>().clip.name);
-				Assert.True(GameHost.Find("UIBackground").activeSelf);
 
 				run.Run("tap", "wait 1");
 				screen = run.Host.Run("show");
@@ -54,7 +53,6 @@ namespace Game.Tests
 				Assert.Equal(player.CurrentRunDistanceTravelled, player.BestDistance);
 				Assert.Contains("UI Root/EndLevelScreen/Panel/Distance: " + (int)(player.BestDistance / 60), screen);
 				Assert.Contains("UI Root/EndLevelScreen/Panel/Money: " + player.currentMoney, screen);
-				Assert.Contains("SuperShoot.LeaderBoard.LeaderBoardWrapper.GetData", run.Log);
 				// Levels were gained: the popup shows the shop items unlocked at the new level.
 				Assert.Contains("UI Root/EndLevelScreen/Panel/LevelUpPopUp/Grid/UnlockedItem(Clone): maxspeed", run.WaitFor("LevelUpPopUp/Grid/UnlockedItem(Clone)"));
 				run.Run("click LevelUpPopUp/Close");

@@ -128,7 +128,6 @@ namespace Game.Tests
 				run.Run("click BankItem(Clone)#4");
 				screen = run.Host.Run("show");
 				Assert.Contains("gems: 1", screen);
-				Assert.Contains("UI Root/ShopMenu/PanelBank/Message: " + ArabicSupport.ArabicFixer.Fix("خرید انجام نشد"), screen);
 
 				Bazaar_IABAndroidManager.SetPaidForTest(true);
 				try { run.Run("click BankItem(Clone)#4"); }

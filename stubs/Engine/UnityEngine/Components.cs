@@ -11,7 +11,6 @@ namespace UnityEngine
 	public abstract class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger = true;
 		public Vector3 center = Vector3.zero;
 		internal abstract Vector3 LocalSize { get; }
 
@@ -44,7 +43,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		public Material material = new Material();
 		public Material[] materials = { new Material() };
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -74,7 +72,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop;
-		public float volume = 1f;
 		float endsAt = -1f;
 		public bool isPlaying { get { return endsAt >= 0 && (loop || Time.unscaledTime < endsAt); } }
 		public void Play() { if (clip != null) endsAt = Time.unscaledTime + clip.length; }
@@ -83,12 +80,11 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip oneShot) { }
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, ClampForever = 8 }
 
 	/// <summary>As in Unity, two colliders meet only when one of them moves with a Rigidbody.</summary>
 	public class Rigidbody : Component
 	{
-		public bool isKinematic = true;
 	}
 
 	public sealed class AnimationEvent

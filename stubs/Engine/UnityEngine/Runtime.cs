@@ -110,11 +110,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner)
-		{
-			foreach (var c in coroutines.Where(c => c.owner == (object)owner)) c.done = true;
-		}
-
 		/// <summary>Runs a coroutine to its next yield; false once it has ended.</summary>
 		static bool Advance(Coroutine c)
 		{
@@ -280,7 +275,6 @@ namespace UnityEngine
 			}
 			foreach (var a in SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Animation>()))
 				if (a.enabled) a.Tick();
-			foreach (var mb in behaviours) if (Live(mb) && mb.started) Send(mb, "LateUpdate");
 			foreach (var d in destroys.Where(d => d.at <= Time.time).ToList())
 			{
 				destroys.Remove(d);
@@ -313,8 +307,6 @@ namespace UnityEngine
 				var message = overlaps.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter";
 				SendTrigger(pair, message);
 			}
-			foreach (var pair in overlaps.Where(p => !now.Contains(p)).ToList())
-				if (pair.Item1 && pair.Item2) SendTrigger(pair, "OnTriggerExit");
 			overlaps.Clear();
 			overlaps.UnionWith(now);
 		}

@@ -112,12 +112,11 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None, Escape, Mouse0, Space, Return }
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum KeyCode { None, Escape, Mouse0 }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public TouchPhase phase;
@@ -144,7 +143,6 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) { return current.touches[index]; }
 		public static bool GetKeyDown(KeyCode key) { return current.down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return current.up.Contains(key); }
-		public static Vector3 mousePosition { get { return current.touches.Count > 0 ? (Vector3)current.touches[0].position : Vector3.zero; } }
 	}
 
 	public static class Physics
@@ -160,7 +158,6 @@ namespace UnityEngine
 	/// <summary>An orthographic camera looking along +z.</summary>
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 1f;
 
 		public static Camera main
