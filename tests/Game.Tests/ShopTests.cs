@@ -89,13 +89,7 @@ namespace Game.Tests
 				Assert.Contains("Objective1=1", prefs);
 
 				run.Run("click Close", "click PlayButton", "wait 1", "tap");
-				var spawned = new HashSet<string>();
-				for (int i = 0; i < 60; i++)
-				{
-					run.Run("wait 0.25");
-					foreach (var special in Object.FindObjectsOfType<Special>()) spawned.Add(special.name);
-				}
-				Assert.Equal(new[] { "Lampard(Clone)" }, spawned);
+				Assert.Equal("Lampard(Clone)", SpecialTests.Spawned(run));
 			}
 		}
 

@@ -34,6 +34,18 @@ namespace Game.Tests
 			return special;
 		}
 
+		/// <summary>The specials that come in the next fifteen seconds of a shot, in order.</summary>
+		internal static string Spawned(HostRun run)
+		{
+			var spawned = new List<string>();
+			for (int i = 0; i < 60; i++)
+			{
+				run.Run("wait 0.25");
+				spawned.AddRange(Runtime.SceneObjects().Where(g => g.activeInHierarchy && g.GetComponent<Special>() != null).Select(g => g.name).Except(spawned));
+			}
+			return string.Join(",", spawned);
+		}
+
 		[Theory]
 		[InlineData("MiroslavKlose", "wait 0.2", null, 2.5f)]
 		[InlineData("KakeroYuga", "tap", "UI Root/KageroBar/Value", 8)]
@@ -150,13 +162,7 @@ namespace Game.Tests
 				using (var run = new HostRun(prefs, seed))
 				{
 					run.Run("wait 1", "click Play", "wait 1", "tap");
-					var spawned = new List<string>();
-					for (int i = 0; i < 60; i++)
-					{
-						run.Run("wait 0.25");
-						spawned.AddRange(Runtime.SceneObjects().Where(g => g.activeInHierarchy && g.GetComponent<Special>() != null).Select(g => g.name).Except(spawned));
-					}
-					return string.Join(",", spawned);
+					return Spawned(run);
 				}
 			}
 			Assert.Equal("", Specials("int\tGV\t0\n", 0));
