@@ -152,7 +152,10 @@ namespace Host
 			var cameraObject = Make("Main Camera", tag: "MainCamera");
 			cameraObject.AddComponent<Camera>();
 			cameraObject.AddComponent<AudioSource>().clip = Clip("Theme0Music");
-			cameraObject.AddComponent<CameraMovement>().backCamera = Make("BackCamera").transform;
+			var cameraMovement = cameraObject.AddComponent<CameraMovement>();
+			cameraMovement.backCamera = Make("BackCamera").transform;
+			cameraMovement.shakeDuration = 0.5f;
+			cameraMovement.shakeMagnitude = 10;
 
 			var uiCamera = Make("UICamera").AddComponent<Camera>();
 			uiCamera.orthographicSize = 360;

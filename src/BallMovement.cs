@@ -685,9 +685,8 @@ public class BallMovement : BaseBrain
 
         /// <summary>
         /// Maps horizontal speed linearly onto the spin animation FPS between the configured min
-        /// and max speeds. The interpolated branch returns only the offset from minValue, with
-        /// minValue not added back. For example, with speeds 10 to 30 and FPS 5 to 25, an XSpeed of
-        /// 20 gives 10.
+        /// and max speeds. For example, with speeds 10 to 30 and FPS 5 to 25, an XSpeed of 20
+        /// gives 15.
         /// </summary>
         private float calculateFPS()
         {
@@ -702,7 +701,7 @@ public class BallMovement : BaseBrain
             else
             {
                 float temp = (ball.XSpeed - ball.BallParameters.ballFPS.minValueYSpeed) * (ball.BallParameters.ballFPS.maxValue - ball.BallParameters.ballFPS.minValue) / (ball.BallParameters.ballFPS.maxValueYSpeed - ball.BallParameters.ballFPS.minValueYSpeed);
-                return temp;
+                return ball.BallParameters.ballFPS.minValue + temp;
             }
         }
 
@@ -810,8 +809,7 @@ public class BallMovement : BaseBrain
         }
 
         /// <summary>
-        /// Linear squash and stretch from vertical speed, clamped at both ends. The interpolated
-        /// branch returns only the offset from minValue.
+        /// Linear squash and stretch from vertical speed, clamped at both ends.
         /// </summary>
         private float calculateScaleFactor()
         {
@@ -826,7 +824,7 @@ public class BallMovement : BaseBrain
             else
             {
                 float temp = (ball.YSpeed_ - ball.BallParameters.riseScale.minValueYSpeed) * (ball.BallParameters.riseScale.maxValue - ball.BallParameters.riseScale.minValue) / (ball.BallParameters.riseScale.maxValueYSpeed - ball.BallParameters.riseScale.minValueYSpeed);
-                return temp;
+                return ball.BallParameters.riseScale.minValue + temp;
             }
         }
 
@@ -890,12 +888,11 @@ public class BallMovement : BaseBrain
         }
 
         /// <summary>
-        /// Uses the magnitude of the downward speed. The lower bound test compares negated values,
-        /// so it clamps when the fall speed is above minValueYSpeed, not below it.
+        /// Uses the magnitude of the downward speed.
         /// </summary>
         private float calculateScaleFactor()
         {
-            if (-ball.YSpeed_ < -ball.BallParameters.fallScale.minValueYSpeed)
+            if (-ball.YSpeed_ < ball.BallParameters.fallScale.minValueYSpeed)
             {
                 return ball.BallParameters.fallScale.minValue;
             }
@@ -906,7 +903,7 @@ public class BallMovement : BaseBrain
             else
             {
                 float temp = (-ball.YSpeed_ - ball.BallParameters.fallScale.minValueYSpeed) * (ball.BallParameters.fallScale.maxValue - ball.BallParameters.fallScale.minValue) / (ball.BallParameters.fallScale.maxValueYSpeed - ball.BallParameters.fallScale.minValueYSpeed);
-                return temp;
+                return ball.BallParameters.fallScale.minValue + temp;
             }
         }
 
@@ -1211,6 +1208,8 @@ public class BallMovement : BaseBrain
                 UnityEngine.GameObject.FindGameObjectWithTag("UIMANAGER").GetComponent<UIManager>().ShowReviveMenu(false);
                 MainGameController.Instance.Player.currentGoalKeeperIndex = 0;
                 MainGameController.Instance.PushEvent("END_SCREEN");
+                // Done once: the shot is resolved, so Update waits from here on.
+                itIsAllOver = false;
             }
         }
 
@@ -1414,7 +1413,7 @@ public class BallMovement : BaseBrain
             else
             {
                 float temp = (ball.BallParameters.SlamSpeed - ball.BallParameters.fallScale.minValueYSpeed) * (ball.BallParameters.fallScale.maxValue - ball.BallParameters.fallScale.minValue) / (ball.BallParameters.fallScale.maxValueYSpeed - ball.BallParameters.fallScale.minValueYSpeed);
-                return temp;
+                return ball.BallParameters.fallScale.minValue + temp;
             }
         }
 

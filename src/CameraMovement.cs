@@ -75,13 +75,13 @@ public class CameraMovement : MonoBehaviour
             x *= shakeMagnitude * damper;
             y *= shakeMagnitude * damper;
 
-            backCamera.position += new Vector3(x, y, 0.0f);
+            backCamera.position = originalBackCamPos + new Vector3(x, y, 0.0f);
 
             yield return null;
         }
 
-        // Moves just 10% of the way back toward the starting position, so some offset can remain
-        // after the shake.
-        backCamera.position = new Vector3(Mathf.Lerp(backCamera.position.x, originalBackCamPos.x, 0.1f),Mathf.Lerp(backCamera.position.y, originalBackCamPos.y, 0.1f),backCamera.position.z);
+        // Each frame's offset is taken from the starting position, which the camera gets back at
+        // the end.
+        backCamera.position = originalBackCamPos;
     }
 }

@@ -26,12 +26,12 @@ public class ColorBucketUI : MonoBehaviour {
         }
        
         // Random.Range with ints excludes the upper bound, so picks fall between 0 and
-        // splashTexturesCount - 2. The loop keeps drawing until it finds a texture that is still
+        // splashTexturesCount - 1. The loop keeps drawing until it finds a texture that is still
         // visible.
-        int r = Random.Range(0, splashTexturesCount -1);
+        int r = Random.Range(0, splashTexturesCount);
         while (!textures[r].enabled) {
          
-            r = Random.Range(0, splashTexturesCount -1);
+            r = Random.Range(0, splashTexturesCount);
         }
         textures[r].enabled = false;
     }

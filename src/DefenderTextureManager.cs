@@ -75,8 +75,8 @@ public class DefenderTextureManager : MonoBehaviour {
 			}
 		}
 		
-        // Loads five textures, numbered 1 to 5. The list is never cleared, so each call appends
-        // five more.
+        // Loads five textures, numbered 1 to 5, in place of the previous version's.
+        ALternateUVTextures.ColorBucketTextures.Clear();
         for (int i = 1; i < 6; i++ )
         {
             ALternateUVTextures.ColorBucketTextures.Add(Resources.Load("rang-0" + i.ToString() + version, typeof(Texture2D)) as Texture2D);

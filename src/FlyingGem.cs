@@ -329,8 +329,9 @@ public class FlyingGem : Defender
 
         public override void Exit()
         {
-            // The smoke is not positioned here, so it appears wherever the pooled object was left.
+            // The smoke shows where the gem was hit.
             GameObject obj = PoolManager.Instance.GetObject("HIT_SMOKE");
+            obj.transform.position = def.transform.position;
 
             obj.SetActive(true);
             obj.GetComponent<tk2dSpriteAnimator>().Play("Hit1");

@@ -38,10 +38,11 @@ public class Kite : Special {
 	
 	public override void OnTriggerEnter ( Collider other )
 	{
-		// Unlike KakeroYuga, this check ignores wipeIsOn.
+		// Unlike KakeroYuga, this check ignores wipeIsOn. The kite keeps its collider while it holds
+		// the ball, so its own contact is ignored.
 		if (ball.ActiveSpecial == null ) {
 			PushEvent(hasBallCommand);
-		} else {
+		} else if (ball.ActiveSpecial != this) {
 			PushEvent(destroyCommand);
 		}
 	}
@@ -314,8 +315,9 @@ public class Kite : Special {
 			
 			kite = (this.mOwner as Kite);
 			
-			// Matches the increment in Create. This Destroy does not remove the object from
-			// spawnedSpecs.
+			// Matches the increment in Create; the object leaves spawnedSpecs, as in the other
+			// specials.
+			kite.spawner.spawnedSpecs.Remove(kite.gameObject);
 			kite.spawner.specials.FirstOrDefault (s => s.specialType == SpecialTypes.Kite).currentAmount--;
 			kite.DeleteOffsetPassed();
 		}

@@ -34,7 +34,7 @@ public class LevelUpPopUpManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The list is not cleared here, so it still holds the destroyed objects.
+	/// Destroys the icons and empties the list for the next showing.
 	/// </summary>
 	public void destroyThingsForGodSake()
 	{
@@ -42,5 +42,6 @@ public class LevelUpPopUpManager : MonoBehaviour {
 		{
 			Destroy(g);
 		}
+		items.Clear();
 	}
 }

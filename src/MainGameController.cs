@@ -422,8 +422,8 @@ public class MainGameController : BaseBrain
 			{
 				mgc.player_.BestDistance = mgc.player_.CurrentRunDistanceTravelled;
 				GameObject.FindWithTag("UIMANAGER").GetComponent<UIManager>().LeaderBoardPanel.GetComponent<RankingView>().SubmitScoreInGame();
+				SaveLoadManager.SaveKeyWithString ("newHighScore", true);
 			}
-			SaveLoadManager.SaveKeyWithString ("newHighScore", true);
 			GameObject.FindWithTag("ENDGAMESCREEN").GetComponent<EndLevelScreen> ().enabled = true;
 			GameObject.FindWithTag("ENDGAMESCREEN").GetComponent<EndLevelScreen> ().ShowEndLevelResults();
 			
@@ -538,8 +538,8 @@ public class MainGameController : BaseBrain
 
 	public void LoadMainMenu()
 	{
-		// This always loads the Perspolis menu scene, whatever the game version.
-		levelToLoad = MainMenuSceneNoPerspolis;
+		// The menu scene of the game version.
+		levelToLoad = currentGameVersion == HelperClasses.GameVersions.Esteghlal ? MainMenuSceneNoEsteghlal : MainMenuSceneNoPerspolis;
 		PushEvent (loadingCommand);
 	}
 	
@@ -589,10 +589,11 @@ public class MainGameController : BaseBrain
 	IEnumerator fastenTimeUp()
 	{
 		// This eases back with 20% of the gap each frame until within 0.05, then snaps to exactly
-		// 1.
+		// 1. While the game is paused it waits; resuming sets the scale back to 1.
 		while(1f - Time.timeScale > 0.05f)
 		{
-			Time.timeScale = Mathf.Lerp (Time.timeScale, 1f, 0.2f );
+			if (!IsActiveState (HelperClasses.MainGameManagerStates.Paused))
+				Time.timeScale = Mathf.Lerp (Time.timeScale, 1f, 0.2f );
 			yield return null;
 		}
 		Time.timeScale = 1f;

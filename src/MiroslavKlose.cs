@@ -32,12 +32,13 @@ public class MiroslavKlose : Special
     public override void OnTriggerEnter(Collider other)
     {
         // Grabs the ball only when no other special holds it and no wipe is running; otherwise
-        // this pickup is removed without taking the ball.
+        // this pickup is removed without taking the ball. It keeps its collider while it holds the
+        // ball, so its own contact is ignored.
         if (ball.ActiveSpecial == null && !ball.wipeIsOn)
         {
             PushEvent(hasBallCommand);
         }
-        else
+        else if (ball.ActiveSpecial != this)
         {
             PushEvent(destroyCommand);
         }

@@ -192,8 +192,7 @@ public class MotorFan : Special
         {
             //animate motor
             base.Update();
-            // Input stays off until the start animation ends, but it is never checked below, so
-            // clicks count from entry.
+            // Input stays off until the start animation ends.
             if (m_state_machine.IsEventFired("ANIM_END"))
             {
                 motorFan.GetComponentInChildren<Animation>().wrapMode = WrapMode.Loop;
@@ -225,7 +224,7 @@ public class MotorFan : Special
             {
                 PushEvent(durationOverCommand);
             }
-            if (Input.GetKeyDown(KeyCode.Mouse0))
+            if (Input.GetKeyDown(KeyCode.Mouse0) && enableInput)
             {
                 mouseIsHeld = true;
             }

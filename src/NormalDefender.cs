@@ -303,32 +303,36 @@ public class NormalDefender : Defender
                 Messenger.Broadcast(def.ball.ActiveSpecial.specialType + "Hit", MessengerMode.DONT_REQUIRE_LISTENER);
             }
 
-            // ClampForever keeps the last frame showing after the hit animation ends.
-            def.GetComponentInChildren<Animation>().wrapMode = WrapMode.ClampForever;
-
-            if (def.ball.IsActiveState(HelperClasses.BallStates.SpecialControlled) && def.ball.ActiveSpecial.specialType == HelperClasses.SpecialTypes.KakeroYuga)
+            // Not every prefab has an Animation component, as in Move; one without plays no hit clip.
+            if (def.GetComponentInChildren<Animation>() != null)
             {
+                // ClampForever keeps the last frame showing after the hit animation ends.
+                def.GetComponentInChildren<Animation>().wrapMode = WrapMode.ClampForever;
 
-				if(def.GetComponentInChildren<Animation>()["hit2_copy"]!=null)
-				{	
-                def.GetComponentInChildren<Animation>()["hit2_copy"].normalizedSpeed = 1;
-                def.GetComponentInChildren<Animation>().Play("hit2_copy");
-                // Starts partway in, between 0.1 and 0.3 seconds, so enemies hit together are not
-                // in sync.
-                def.GetComponentInChildren<Animation>()["hit2_copy"].time = Random.Range(0.1f, 0.3f);
+                if (def.ball.IsActiveState(HelperClasses.BallStates.SpecialControlled) && def.ball.ActiveSpecial.specialType == HelperClasses.SpecialTypes.KakeroYuga)
+                {
 
-                def.slamIsUsed = true;
-                def.youAreBeingDestroyedAsAnSlamEffect = true;
-				}
-            }
-            else if (def.slamIsUsed && def.GetComponentInChildren<Animation>()["hit2_copy"]!=null) {
+					if(def.GetComponentInChildren<Animation>()["hit2_copy"]!=null)
+					{	
+                    def.GetComponentInChildren<Animation>()["hit2_copy"].normalizedSpeed = 1;
+                    def.GetComponentInChildren<Animation>().Play("hit2_copy");
+                    // Starts partway in, between 0.1 and 0.3 seconds, so enemies hit together are not
+                    // in sync.
+                    def.GetComponentInChildren<Animation>()["hit2_copy"].time = Random.Range(0.1f, 0.3f);
 
-                def.GetComponentInChildren<Animation>().Play("hit2_copy");
-                def.GetComponentInChildren<Animation>()["hit2_copy"].time = Random.Range(0.1f, 0.3f);
-            }
-            else if(def.GetComponentInChildren<Animation>()["hit_copy"]!=null)
-            {
-                def.GetComponentInChildren<Animation>().Play("hit_copy"); //hit_copy -special anim referance yüzünden slam hata alıyor
+                    def.slamIsUsed = true;
+                    def.youAreBeingDestroyedAsAnSlamEffect = true;
+					}
+                }
+                else if (def.slamIsUsed && def.GetComponentInChildren<Animation>()["hit2_copy"]!=null) {
+
+                    def.GetComponentInChildren<Animation>().Play("hit2_copy");
+                    def.GetComponentInChildren<Animation>()["hit2_copy"].time = Random.Range(0.1f, 0.3f);
+                }
+                else if(def.GetComponentInChildren<Animation>()["hit_copy"]!=null)
+                {
+                    def.GetComponentInChildren<Animation>().Play("hit_copy"); //hit_copy -special anim referance yüzünden slam hata alıyor
+                }
             }
 
             if (!def.ball.IsActiveState(HelperClasses.BallStates.SpecialControlled) || (def.ball.ActiveSpecial.specialType != HelperClasses.SpecialTypes.KakeroYuga && def.ball.ActiveSpecial.specialType != HelperClasses.SpecialTypes.MotorFan)) //kakero and motor fan doesn get extra gold
@@ -361,7 +365,7 @@ public class NormalDefender : Defender
 
             // The enemy is thrown only while it is slower than half the ball's X speed, and each
             // step is capped at that half-speed.
-            if (def.slamIsUsed && def.GetComponentInChildren<Animation>()["hit2_copy"]!=null && def.speed_ < def.ball.XSpeed / 2) //end it soon for fast slam, limit them
+            if (def.slamIsUsed && def.GetComponentInChildren<Animation>() != null && def.GetComponentInChildren<Animation>()["hit2_copy"]!=null && def.speed_ < def.ball.XSpeed / 2) //end it soon for fast slam, limit them
             {
                 def.transform.Translate((new Vector3(1, 0, 0)) * Mathf.Clamp(def.ball.AverageDeltaTime()*randSpeed,0,def.ball.XSpeed / 2));
             }

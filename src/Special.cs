@@ -81,9 +81,8 @@ public abstract class Special : BaseBrain
     }
     protected void SpecialFinished(float speedChange, float yOnlyBoost, HelperClasses.SpecialUpgradeItems relatedItem)
     {
-        // Upgrade levels start at 0 in LoadPlayer, so level 0 gives index -1 and throws; callers
-        // need level 1 or higher.
-        ball.Speed += speedChange + specialLevelSpeedBoost[(MainGameController.Instance.Player.parameters.specialUpgradeLevels[relatedItem] - 1)];
+        // The boost table is indexed by the upgrade level, 0 to 6, as in KakeroYuga.
+        ball.Speed += speedChange + specialLevelSpeedBoost[MainGameController.Instance.Player.parameters.specialUpgradeLevels[relatedItem]];
         ball.CalculateNewSpeeds();
         ball.YSpeedBoost += yOnlyBoost;
         // Blocks the slam for 0.6 after launch and frees the ball for the next pickup.

@@ -46,11 +46,15 @@ namespace Game.Tests
 		{
 			using (var run = new HostRun("int\tGV\t0\n"))
 			{
+				var coins = HostRun.Listen("CoinCollected");
 				var screen = RunToTheEndScreen(run);
 				Assert.Contains("state: EndResults", screen);
 				Assert.Contains("keeper: KeeperSaved", screen);
+				// The ended shot is counted once, not on every frame of the end screen.
+				Assert.Single(coins);
 				var player = MainGameController.Instance.Player;
 				Assert.Equal(player.CurrentRunDistanceTravelled, player.BestDistance);
+				Assert.Contains("newHighScore=True", run.Host.Run("prefs"));
 				Assert.Contains("UI Root/EndLevelScreen/Panel/Distance: " + (int)(player.BestDistance / 60), screen);
 				Assert.Contains("UI Root/EndLevelScreen/Panel/Money: " + player.currentMoney, screen);
 				// Levels were gained: the popup shows the shop items unlocked at the new level.
@@ -61,6 +65,17 @@ namespace Game.Tests
 				string best = screen.Split('\n').First(l => l.StartsWith("best: "));
 				run.Restart();
 				Assert.Contains(best, run.Run("wait 1", "show"));
+			}
+		}
+
+		[Fact]
+		public void AShorterRunKeepsTheBestAndIsNoNewHighScore()
+		{
+			using (var run = new HostRun("int\tGV\t0\nfloat\tBD\t1000000\n"))
+			{
+				RunToTheEndScreen(run);
+				Assert.Equal(1000000, MainGameController.Instance.Player.BestDistance);
+				Assert.DoesNotContain("newHighScore", run.Host.Run("prefs"));
 			}
 		}
 
@@ -81,6 +96,35 @@ namespace Game.Tests
 				run.Run("key Escape", "wait 2");
 				Assert.True(controller == null);
 				Assert.Contains("scene: 2", run.Host.Run("show"));
+			}
+		}
+
+		/// <summary>A colour bucket met two seconds into a shot, as the spawner places one.</summary>
+		[Fact]
+		public void AColourBucketHitCoversTheScreenAndSwipesWipeItASplashAtATime()
+		{
+			using (var run = new HostRun("int\tGV\t0\n", 2))
+			{
+				run.Run("wait 1", "click Play", "wait 1", "tap", "wait 2");
+				var spawner = Object.FindObjectOfType<SpawnController>().rightSpawner;
+				var bucket = PoolManager.Instance.GetObject("ColorBucket").GetComponent<ColorBucket>();
+				bucket.transform.position = GameHost.Find("Ball").transform.position;
+				bucket.gameObject.SetActive(true);
+				bucket.Speed = -50;
+				bucket.InitStateMachine();
+				bucket.spawner = spawner;
+				bucket.PushEvent("CREATE_COMMAND");
+				spawner.spawnedDefs.Add(bucket.gameObject);
+				var splash = GameHost.Find("ColorWipeUI").GetComponent<ColorBucketUI>();
+				run.WaitFor("UI Root/ColorWipeUI/Splash5", 2);
+				// A swipe's drag counts three times and two counts hide a splash, any of the five: three
+				// swipes leave one, on this seed the first.
+				run.Run("swipe", "swipe", "swipe", "wait 0.1");
+				Assert.Equal(1, splash.textures.Count(t => t.enabled));
+				Assert.False(splash.textures[4].enabled);
+				run.Run("swipe", "wait 0.1");
+				Assert.DoesNotContain("ColorWipeUI", run.Host.Run("show"));
+				Assert.False(bucket.gameObject.activeSelf);
 			}
 		}
 

@@ -58,7 +58,7 @@ namespace Game.Tests
 			using (var run = new HostRun(Upgraded))
 			{
 				var heard = HostRun.Listen(name, "JustHit");
-				Meet(run, name);
+				var special = Meet(run, name);
 				var ball = GameHost.Find("Ball");
 				int gold = MainGameController.Instance.Player.moneyEarnedThisRound;
 				run.Run("wait 0.1");
@@ -67,6 +67,15 @@ namespace Game.Tests
 				if (bar != null) Assert.Contains(bar, held);
 				Assert.Equal(name, heard.First());
 				if (name == "Lampard") Assert.Equal(0.1f, Time.timeScale);
+				// The ball touching the special again while it is held does not end the hold.
+				special.transform.position = ball.transform.position;
+				var collider = ball.GetComponent<BoxCollider>();
+				collider.enabled = false;
+				run.Run("wait 0.02");
+				collider.enabled = true;
+				run.Run("wait 0.02");
+				Assert.True(special.gameObject.activeSelf);
+				Assert.Contains("ball: SpecialControlled", run.Host.Run("show"));
 				for (int i = 0; i < 5; i++) run.Run(action);
 				// Klose hands the ball back when his time is up, before the keeper would take it.
 				run.Run("wait " + seconds);
@@ -78,23 +87,41 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>Level 0 is a kite met before any upgrade: it hands the ball back too.</summary>
 		[Fact]
 		public void AHigherUpgradeLevelGivesTheBallMoreSpeed()
 		{
 			var speeds = new List<float>();
-			foreach (var level in new[] { 1, 4 })
+			foreach (var level in new[] { 0, 1, 4 })
 				using (var run = new HostRun(Upgraded.Replace("kite\t1", "kite\t" + level)))
 				{
 					Meet(run, "Kite");
 					run.Run("wait 3.2");
-					speeds.Add(GameHost.Find("Ball").GetComponent<BallMovement>().Speed);
+					var ball = GameHost.Find("Ball").GetComponent<BallMovement>();
+					Assert.Null(ball.ActiveSpecial);
+					speeds.Add(ball.Speed);
 				}
 			Assert.True(speeds[1] > speeds[0]);
+			Assert.True(speeds[2] > speeds[1]);
+		}
+
+		[Fact]
+		public void AKiteTheBallLeavesBehindLeavesTheSpawnersList()
+		{
+			using (var run = new HostRun(Upgraded))
+			{
+				var kite = Meet(run, "Kite");
+				kite.transform.position -= new Vector3(2000, 0, 0);
+				run.Run("wait 0.1");
+				Assert.False(kite.gameObject.activeSelf);
+				Assert.DoesNotContain(kite.gameObject, kite.spawner.spawnedSpecs);
+			}
 		}
 
 		/// <summary>
-		/// With its mark at 0.6, a hold begun 2.55 s into the charge is just under the mark when the
-		/// time runs out; a hold from the start runs the bar over.
+		/// A press while the fan's start animation plays is not taken. With its mark at 0.6, a hold
+		/// begun 2.55 s into the charge is just under the mark when the time runs out; a hold from
+		/// the animation's end runs the bar over.
 		/// </summary>
 		[Fact]
 		public void AMotorFanHeldJustUnderItsMarkGivesMoreSpeedThanOneHeldPastIt()
@@ -107,12 +134,14 @@ namespace Game.Tests
 					fan.minimumPerfectStart = fan.maxPerfectStart = 0.6f;
 					var ball = GameHost.Find("Ball").GetComponent<BallMovement>();
 					while (ball.ActiveSpecial == null) run.Run("wait 0.017");
+					run.Run("hold 0.2");
+					Assert.NotNull(ball.ActiveSpecial);
 					run.Run(wait, "hold 1");
 					Assert.Null(ball.ActiveSpecial);
 					return ball.Speed;
 				}
 			}
-			Assert.True(SpeedAfter("wait 2.55") > SpeedAfter("wait 0") + 100);
+			Assert.True(SpeedAfter("wait 2.35") > SpeedAfter("wait 0.35") + 100);
 		}
 
 		[Fact]
@@ -121,6 +150,7 @@ namespace Game.Tests
 			using (var run = new HostRun("int\tGV\t0\nint\tMBTI\t1\nint\tslamPotion\t2\n"))
 			{
 				var heard = HostRun.Listen("slamPotion", "SLAM_POTION");
+				var shakes = HostRun.Listen("CAMERA_SHAKE");
 				run.Run("wait 1", "click Play", "wait 1", "tap", "wait 1.5", "tap", "wait 0.1");
 				var ball = GameHost.Find("Ball").GetComponent<BallMovement>();
 				Assert.Equal(0, ball.currentAvailableSlam);
@@ -133,6 +163,9 @@ namespace Game.Tests
 				Assert.Equal("", run.Host.Run("click SlamPotion"));
 				// The slams were full, so this one is not spent.
 				Assert.Contains("slamPotion=1", run.Host.Run("prefs"));
+				// The slam's landing shook the back camera, which is back in its place.
+				Assert.NotEmpty(shakes);
+				Assert.True(GameHost.Find("BackCamera").transform.position == Vector3.zero);
 			}
 		}
 
