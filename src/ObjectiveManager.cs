@@ -24,9 +24,10 @@ public class ObjectiveManager : MonoBehaviour {
 
 		currentObjectivesPackNumber = SaveLoadManager.LoadObjectives ();
 		SaveLoadManager.LoadCurrentObjectives ();
-		UpdateObjectivePack ();
-		// The saved index is used directly, so it must be less than the number of packs.
+		// The saved index is used directly, so it must be less than the number of packs. A pack
+		// saved as done is then moved on from, and the next one is initialized there.
 		objectivesPacks [currentObjectivesPackNumber].InitializeObjectivePack ();
+		UpdateObjectivePack ();
 	}
 	
 	void Update()
@@ -77,13 +78,15 @@ public class ObjectiveManager : MonoBehaviour {
 
 	public void resetRecObjs()
 	{
-		// Only the packs from the new index onward get their objectives marked as not complete, so
+		// Only the packs from the new index onward start again, with their counts cleared, so
 		// packs before it stay complete.
 		foreach (ObjectivePack pk in objectivesPacks.Skip(currentObjectivesPackNumber )) 
 		{
+			pk.isComplete = false;
 			foreach(Objective o in pk.objectives)
 			{
 				o.isComplete = false;
+				o.currentAmountDone = 0;
 			}
 		}
 	}

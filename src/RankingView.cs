@@ -65,16 +65,14 @@ public class RankingView : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// This can run before the panel has ever opened, so it sets up only the service and the member
-	/// id.
+	/// This can run before the panel has ever opened, so it initializes the panel as the first
+	/// opening would.
 	/// </summary>
 	public void SubmitScoreInGame ()
     {
 		if (!_initialized)
         {
-			_initialized = true;
-			_service = gameObject.GetComponent<LeaderBoardWrapper>();
-			_memberId = SaveLoadManager.LoadMemberID();
+			Initialize();
 		}
 		if (SaveLoadManager.LaodKeyWithString(KEY_REGISTERED))
         {
@@ -175,6 +173,8 @@ public class RankingView : MonoBehaviour {
 	private void RegisterCompleteHandler ()
     {
 		_service.SubmitComplete -= RegisterCompleteHandler;
+		// A failed registration is tried again on the next opening.
+		if (!_service.SubmitDone) return;
 		// The member id is stored before the flag, so any later check of the flag finds an id
 		// saved.
 		SaveLoadManager.SaveMemberID(_service.MemberID);

@@ -219,10 +219,12 @@ public class ShopItemUI :MonoBehaviour {
 
 				ConsumableItem[] consumable = shopManager.consumableItems.Where (b => b.consumableType == consumableItem.consumableType).ToArray ();
 
-				if (consumable.Count () != 0 && (currentConsumablesCount < consumable [0].PurchaseCost.Count)) {
+				// Past the end of PurchaseCost the last price holds, as in ItemPopUp, up to the limit.
+				if (consumable.Count () != 0 && (currentConsumablesCount < consumable [0].consumableLimit)) {
 					ConsumableItem consumableInfo = consumable [0];
-					int moneyRequired = consumableInfo.PurchaseCost [currentConsumablesCount].moneyRequiredToUpgrade;
-					int hardMoneyRequired = consumableInfo.PurchaseCost [currentConsumablesCount].hardMoneyRequiredToUpgrade;
+					int costIndex = Mathf.Min (currentConsumablesCount, consumableInfo.PurchaseCost.Count - 1);
+					int moneyRequired = consumableInfo.PurchaseCost [costIndex].moneyRequiredToUpgrade;
+					int hardMoneyRequired = consumableInfo.PurchaseCost [costIndex].hardMoneyRequiredToUpgrade;
 					upgradeAvailable = (moneyRequired <= player.currentMoney && moneyRequired != 0);
 				} else {
 					upgradeAvailable = false;

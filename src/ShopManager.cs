@@ -115,6 +115,9 @@ public class ShopManager : MonoBehaviour {
 		{
 			// Every item prefab must carry a BoxCollider, or this line throws.
 			obj.GetComponent<BoxCollider>().enabled = enable;
+			// The type setter turns a shown maxed upgrade's collider back off; a hidden one gets it
+			// in showRelatedObjects.
+			if (enable && obj.activeInHierarchy) obj.GetComponent<ShopItemUI>().ItemType = obj.GetComponent<ShopItemUI>().ItemType;
 		}
 	}
 
@@ -182,7 +185,8 @@ public class ShopManager : MonoBehaviour {
 
 			itemObjects.Add(tmp);
 		}
-		// Called once per group; this re-enables the colliders on every entry made so far.
+		// Called once per group; this re-enables the colliders on every entry made so far but the
+		// maxed upgrades'.
 		enableColliders(true);
 	}
 
@@ -257,6 +261,7 @@ public class ShopManager : MonoBehaviour {
 		foreach(GameObject gameObj in itemObjects.Where(i => i.GetComponent<ShopItemUI>() != null && i.GetComponent<ShopItemUI>().ItemType == itemType))
 		{
 			gameObj.SetActive(true);
+			gameObj.GetComponent<ShopItemUI>().ItemType = itemType;
 		}
 
 		if(itemType == HelperClasses.ItemTypes.Legends)

@@ -80,9 +80,19 @@ namespace Game.Tests
 				var screen = run.Host.Run("show");
 				Assert.Contains("state: Shop", screen);
 				Assert.Contains("UI Root/LeaderBoardPanel/ParentLeaderBoard/Sidebar/League1", screen);
+				// Without the server's time the device's clock dates the registration, which fails
+				// quietly and is tried again on the next opening.
+				Assert.NotEqual(default(System.DateTime), Object.FindObjectOfType<SuperShoot.LeaderBoard.LeaderBoardWrapper>().ServerTime);
+				Assert.DoesNotContain("Exception", run.Log);
 				Assert.DoesNotContain("registered", run.Host.Run("prefs"));
 				run.Run("click PlayButton", "wait 1");
 				Assert.Contains("state: Launch", run.Host.Run("show"));
+			}
+			// A registered player's rank request fails quietly too.
+			using (var run = new HostRun("int\tGV\t0\nint\tjumpToShop\t1\nstring\tregistered\tTrue\n", 0, "http://127.0.0.1:" + FreePort() + "/"))
+			{
+				run.Run("wait 1", "click Play", "wait 1", "click MenuleaderBoard", "wait 1");
+				Assert.DoesNotContain("Exception", run.Log);
 			}
 		}
 	}

@@ -51,6 +51,31 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>
+		/// A pack saved as done is paid at the start and the next one counts each slam once; past the
+		/// last pack the recycled ones start again from nothing.
+		/// </summary>
+		[Fact]
+		public void APackSavedAsDoneMovesOnAtTheStart()
+		{
+			const string Done = "int\tObjective0\t1\nint\tObjective1\t1\nint\tObjective2\t1\nint\tObjective0Done\t7\n";
+			using (var run = new HostRun("int\tGV\t0\nint\tMBTI\t1\n" + Done))
+			{
+				run.Run("wait 1", "click Play", "wait 1", "tap", "wait 1.5", "tap", "wait 0.1");
+				Assert.Contains("ObjectivePackNumber=1", run.Host.Run("prefs"));
+				Assert.Equal(100, MainGameController.Instance.Player.currentMoney);
+				Assert.Equal(1, ObjectiveManager.Instance.GetCurrentObjectives().objectives[0].currentAmountDone);
+			}
+			using (var run = new HostRun("int\tGV\t0\nint\tObjectivePackNumber\t5\n" + Done))
+			{
+				run.Run("wait 1");
+				Assert.Contains("ObjectivePackNumber=3", run.Host.Run("prefs"));
+				var last = ObjectiveManager.Instance.objectivesPacks[5];
+				Assert.False(last.isComplete);
+				Assert.All(last.objectives, o => Assert.Equal(0, o.currentAmountDone));
+			}
+		}
+
 		[Fact]
 		public void UpgradesLegendsAndKeepersCountForTheirObjectivesAndTheirProgressShows()
 		{

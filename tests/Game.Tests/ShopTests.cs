@@ -8,9 +8,9 @@ namespace Game.Tests
 	/// <summary>The shop after a first shot: tiles, the item popup, the gem bank.</summary>
 	public class ShopTests
 	{
-		static HostRun Shop(int gold, int gems, int side = 0)
+		static HostRun Shop(int gold, int gems, int side = 0, string prefs = "")
 		{
-			var run = new HostRun("int\tGV\t" + side + "\nint\tjumpToShop\t1\nint\tCM\t" + gold + "\nint\tCHM\t" + gems + "\n");
+			var run = new HostRun("int\tGV\t" + side + "\nint\tjumpToShop\t1\nint\tCM\t" + gold + "\nint\tCHM\t" + gems + "\n" + prefs);
 			run.Run("wait 1", "click Play", "wait 1");
 			return run;
 		}
@@ -69,6 +69,16 @@ namespace Game.Tests
 				screen = run.Host.Run("show");
 				Assert.Contains("UI Root/ShopMenu/ItemPopUp/ButtonGold/Price: -", screen);
 				Assert.Contains("UI Root/ShopMenu/ItemPopUp/Description: " + ArabicSupport.ArabicFixer.Fix("بيشتر از اين\nنمي تواني داشته باشي"), screen);
+			}
+			// A ball upgrade at its top level cannot be opened, before or after another popup, shown
+			// or hidden while that popup was open.
+			using (var run = Shop(400, 0, 0, "int\tmaxSpeedLvl\t11\n"))
+			{
+				Assert.Equal("Item(Clone) has its collider off", run.Host.Run("click Item(Clone)"));
+				run.Run("click Item(Clone)#2", "click Close");
+				Assert.Equal("Item(Clone) has its collider off", run.Host.Run("click Item(Clone)"));
+				run.Run("click Category(Clone)#2", "click Item(Clone)", "click Close", "click Category(Clone)#1");
+				Assert.Equal("Item(Clone) has its collider off", run.Host.Run("click Item(Clone)"));
 			}
 		}
 

@@ -57,7 +57,7 @@ namespace SuperShoot.LeaderBoard
             WWWForm form = new WWWForm();
             form.AddField("leagueId", leagueId.ToString());
             form.AddField("memberId", memberId.ToString());
-            form.AddField("PageNo", "0");
+            form.AddField("PageNo", PageNo.ToString());
             _tempMemberID = memberId;
             StartCoroutine(GetData(RequestType.GetLeagueStats, form, GetURLFor("GetLeagueStats")));
         }
@@ -122,7 +122,8 @@ namespace SuperShoot.LeaderBoard
             var timeResult = new WWW(GetURLFor("GetServerTime"), timeform);
             _lastRequestTime = Time.time;
             yield return timeResult;
-            ServerTime = DateTime.Parse(Json.Deserialize(timeResult.text).ToString());
+            // Without a readable server time the device's clock dates the request.
+            if (!DateTime.TryParse(Convert.ToString(Json.Deserialize(timeResult.text)), out ServerTime)) ServerTime = DateTime.Now;
             if (TimeUpdated != null) TimeUpdated();
             _updatingTime = false;
             form.AddField("date", ServerTime.ToString("yyyyMMddHHmmss"));
@@ -140,6 +141,8 @@ namespace SuperShoot.LeaderBoard
             {
                 case RequestType.GetCurrentRank:
                     Dictionary<string, object> ObjRank = Json.Deserialize(result.text) as Dictionary<string, object>;
+                    // A failed request leaves the rank as it was and tells no one.
+                    if (ObjRank == null) break;
                     CurrentRank = DictionaryToObject<LeaderBoardEntity>(ObjRank);
                     if (RankRecieved != null)
                         RankRecieved();
@@ -154,7 +157,7 @@ namespace SuperShoot.LeaderBoard
                     List<object> objRatio = Json.Deserialize(result.text) as List<object>;
                     List<LeaderBoardEntity> ratios = GetLeaderBordList(objRatio);
 
-                    foreach (var ratio in ratios)
+                    foreach (var ratio in ratios ?? new List<LeaderBoardEntity>())
                     {
                         if (ratio.gameKey == SUPER_SHOOT_ESTEGHLAL)
                         {
@@ -182,8 +185,7 @@ namespace SuperShoot.LeaderBoard
 
                 case RequestType.SubmitMemberProfile:
                     var dict = Json.Deserialize(result.text) as Dictionary<string, object>;
-                    string memberId = dict["memberId"].ToString();
-                    SubmitDone = Int64.TryParse(memberId, out MemberID);
+                    SubmitDone = dict != null && dict.ContainsKey("memberId") && Int64.TryParse(dict["memberId"].ToString(), out MemberID);
                     if (SubmitComplete != null)
                         SubmitComplete();
                     break;
