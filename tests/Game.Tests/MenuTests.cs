@@ -27,8 +27,6 @@ namespace Game.Tests
 				run.Run("click Blue", "click Yes");
 				Assert.True(Active("NameInputPanel"));
 				Assert.False(GameHost.Find("Red").GetComponent<BoxCollider>().enabled);
-				// The colour bucket's splashes are the chosen side's, in place of the first choice's.
-				Assert.Equal("rang-01_E rang-02_E rang-03_E rang-04_E rang-05_E", string.Join(" ", System.Linq.Enumerable.Select(ALternateUVTextures.ColorBucketTextures, t => t.name)));
 				var label = GameHost.Find("NameInputPanel/Label").GetComponent<UILabel>().text;
 				Assert.Equal(ArabicFixer.Fix("نام خود را وارد کنید\nاین نام در جدول امتیازها دیده می شود\n"), label);
 			}

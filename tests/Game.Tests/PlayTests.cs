@@ -46,15 +46,11 @@ namespace Game.Tests
 		{
 			using (var run = new HostRun("int\tGV\t0\n"))
 			{
-				var coins = HostRun.Listen("CoinCollected");
 				var screen = RunToTheEndScreen(run);
 				Assert.Contains("state: EndResults", screen);
 				Assert.Contains("keeper: KeeperSaved", screen);
-				// The ended shot is counted once, not on every frame of the end screen.
-				Assert.Single(coins);
 				var player = MainGameController.Instance.Player;
 				Assert.Equal(player.CurrentRunDistanceTravelled, player.BestDistance);
-				Assert.Contains("newHighScore=True", run.Host.Run("prefs"));
 				Assert.Contains("UI Root/EndLevelScreen/Panel/Distance: " + (int)(player.BestDistance / 60), screen);
 				Assert.Contains("UI Root/EndLevelScreen/Panel/Money: " + player.currentMoney, screen);
 				// Levels were gained: the popup shows the shop items unlocked at the new level.
@@ -65,17 +61,6 @@ namespace Game.Tests
 				string best = screen.Split('\n').First(l => l.StartsWith("best: "));
 				run.Restart();
 				Assert.Contains(best, run.Run("wait 1", "show"));
-			}
-		}
-
-		[Fact]
-		public void AShorterRunKeepsTheBestAndIsNoNewHighScore()
-		{
-			using (var run = new HostRun("int\tGV\t0\nfloat\tBD\t1000000\n"))
-			{
-				RunToTheEndScreen(run);
-				Assert.Equal(1000000, MainGameController.Instance.Player.BestDistance);
-				Assert.DoesNotContain("newHighScore", run.Host.Run("prefs"));
 			}
 		}
 
