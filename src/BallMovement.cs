@@ -768,10 +768,7 @@ public class BallMovement : BaseBrain
             Vector3 rot = calculateRotation();
             ball.transform.eulerAngles = new Vector3(rot.x, rot.y, Mathf.Lerp(ball.transform.eulerAngles.z, rot.z, 0.3f));
 
-            // The first assignment is overwritten immediately; only the scaled-by-startingScale
-            // value is used.
-            var bScale = calculateScale();
-            bScale = new Vector3(calculateScale().x * ball.startingScale.x, calculateScale().y * ball.startingScale.y, 1f);
+            var bScale = new Vector3(calculateScale().x * ball.startingScale.x, calculateScale().y * ball.startingScale.y, 1f);
             ball.ballScale = new Vector3(Mathf.Lerp(ball.ballScale.x, bScale.x, 0.3f), Mathf.Lerp(ball.ballScale.y, bScale.y, 0.3f), bScale.z);
 
             // Rise hands over to Fall once gravity has cancelled the upward velocity.
@@ -866,8 +863,7 @@ public class BallMovement : BaseBrain
             Vector3 rot = calculateRotation();
             ball.transform.eulerAngles = new Vector3(rot.x, rot.y, Mathf.Lerp(ball.transform.eulerAngles.z, rot.z, 0.3f));
             
-            Vector3 bScale = calculateScale();
-            bScale = new Vector3(calculateScale().x * ball.startingScale.x, calculateScale().y * ball.startingScale.y, 1f);
+            Vector3 bScale = new Vector3(calculateScale().x * ball.startingScale.x, calculateScale().y * ball.startingScale.y, 1f);
             ball.ballScale = new Vector3(Mathf.Lerp(ball.ballScale.x, bScale.x, 0.3f), Mathf.Lerp(ball.ballScale.y, bScale.y, 0.3f), bScale.z);
         }
 
@@ -1284,11 +1280,11 @@ public class BallMovement : BaseBrain
 
                 if(MainGameController.Instance.currentGameVersion == HelperClasses.GameVersions.Esteghlal)
                 {
-                    UnityEngine.GameObject head = (UnityEngine.GameObject)Object.Instantiate(((BallMovement)mOwner).Hejazi, ((BallMovement)mOwner).transform.position + new Vector3(5, 0, 0), Quaternion.identity);
+                    Object.Instantiate(((BallMovement)mOwner).Hejazi, ((BallMovement)mOwner).transform.position + new Vector3(5, 0, 0), Quaternion.identity);
                 }
                 else
                 {
-                    UnityEngine.GameObject head = (UnityEngine.GameObject)Object.Instantiate(((BallMovement)mOwner).Abedzadeh, ((BallMovement)mOwner).transform.position, Quaternion.identity);
+                    Object.Instantiate(((BallMovement)mOwner).Abedzadeh, ((BallMovement)mOwner).transform.position, Quaternion.identity);
                 }
             }
         }
@@ -1348,8 +1344,7 @@ public class BallMovement : BaseBrain
         {
             base.Update();
 
-            Vector3 bScale = calculateScale();
-            bScale = new Vector3(calculateScale().x * ball.startingScale.x, calculateScale().y * ball.startingScale.y, 1f);
+            Vector3 bScale = new Vector3(calculateScale().x * ball.startingScale.x, calculateScale().y * ball.startingScale.y, 1f);
             ball.ballScale = new Vector3(Mathf.Lerp(ball.ballScale.x, bScale.x, 0.3f), Mathf.Lerp(ball.ballScale.y, bScale.y, 0.3f), bScale.z);
             
             ball.transform.eulerAngles = new Vector3(0.0f, 0.0f, 295.0f);

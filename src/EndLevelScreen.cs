@@ -92,7 +92,7 @@ public class EndLevelScreen : MonoBehaviour {
 			// give 0.5.
 			float currentXP = (float)xpBeforeEnd - MainGameController.Instance.XPNeedToLevelUp[(lvlBeforeEnd-1)];
 			float XPToLvlUp = MainGameController.Instance.XPNeedToLevelUp[lvlBeforeEnd] - MainGameController.Instance.XPNeedToLevelUp[(lvlBeforeEnd-1)];
-			xpBar.fillAmount = (float)currentXP / XPToLvlUp;
+			xpBar.fillAmount = currentXP / XPToLvlUp;
 			
 			if(xpBar.fillAmount >= 1)
 			{
@@ -237,7 +237,7 @@ public class EndLevelScreen : MonoBehaviour {
 		float localXP = (float)xpBeforeEnd - MainGameController.Instance.XPNeedToLevelUp[(lvlBeforeEnd-1)];
 		float localXPMax = MainGameController.Instance.XPNeedToLevelUp[lvlBeforeEnd] - MainGameController.Instance.XPNeedToLevelUp[(lvlBeforeEnd-1)];
 
-		xpBar.fillAmount = (float)localXP / localXPMax;
+		xpBar.fillAmount = localXP / localXPMax;
 		
 		// Moves 5% of the remaining gap each frame, so it slows down and is snapped once within
 		// 100.
@@ -284,7 +284,7 @@ public class EndLevelScreen : MonoBehaviour {
 			localXP = (float)xpBeforeEnd - MainGameController.Instance.XPNeedToLevelUp[(lvlBeforeEnd-1)];
 			localXPMax = MainGameController.Instance.XPNeedToLevelUp[lvlBeforeEnd] - MainGameController.Instance.XPNeedToLevelUp[(lvlBeforeEnd-1)];
 			
-			xpBar.fillAmount = (float)localXP / localXPMax;
+			xpBar.fillAmount = localXP / localXPMax;
 		}
 	}
 

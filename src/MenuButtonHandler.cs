@@ -41,7 +41,7 @@ public class MenuButtonHandler : MonoBehaviour
 		// Only the panel for this button is shown; every other panel is hidden.
 		foreach (menuTypes m in Enum.GetValues(typeof(menuTypes))) 
 		{
-			menuPanels[m].SetActive(m == relatedMenu? true : false);
+			menuPanels[m].SetActive(m == relatedMenu);
 		}
 
 		if (relatedMenu == menuTypes.objectives) 

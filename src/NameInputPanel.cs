@@ -19,10 +19,10 @@ public class NameInputPanel : MonoBehaviour
         this.label.text = ArabicFixer.Fix(this.label.text);
         MainGameController.Instance.gameObject.GetComponent<DefenderTextureManager>().SetTextures();
         this.texture.mainTexture = ALternateUVTextures.GetRelatedTexture(HelperClasses.BackTypes.YesNoPopUp);
-        base.gameObject.SetActive(true);
+        gameObject.SetActive(true);
     }
     public void Hide()
     {
-        base.gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
 }

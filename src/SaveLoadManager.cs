@@ -155,11 +155,11 @@ public static class SaveLoadManager
 	{
 		if (shopItem.viewed == false)
 		{
-			PlayerPrefs.SetInt(shopItem.ItemName.ToString() + "IW", 0);
+			PlayerPrefs.SetInt(shopItem.ItemName + "IW", 0);
 		}
 		else
 		{
-			PlayerPrefs.SetInt(shopItem.ItemName.ToString() + "IW", 1);
+			PlayerPrefs.SetInt(shopItem.ItemName + "IW", 1);
 		}
 		
 		PlayerPrefs.Save();
@@ -199,7 +199,7 @@ public static class SaveLoadManager
 		if (TutorialController.Instance != null)
 			Object.Destroy(TutorialController.Instance.gameObject);
 
-		Bazaar_IABAndroidManager bazaarMan = (Bazaar_IABAndroidManager)GameObject.FindObjectOfType<Bazaar_IABAndroidManager>();
+		Bazaar_IABAndroidManager bazaarMan = GameObject.FindObjectOfType<Bazaar_IABAndroidManager>();
 		if (bazaarMan != null) {
 			// This destroys only the component, not its GameObject.
 			GameObject.Destroy(bazaarMan); 
@@ -291,7 +291,7 @@ public static class SaveLoadManager
 
     public static void SaveObjectives(int _packNumber)
     {
-        PlayerPrefs.SetInt("ObjectivePackNumber",(int)_packNumber);
+        PlayerPrefs.SetInt("ObjectivePackNumber",_packNumber);
         PlayerPrefs.Save();
     }
 
@@ -317,7 +317,7 @@ public static class SaveLoadManager
         // Each key is checked on its own, so a missing key leaves that in-memory field unchanged.
         if (PlayerPrefs.HasKey("Objective0"))
         {
-            ObjectiveManager.Instance.GetCurrentObjectives().objectives[0].isComplete = PlayerPrefs.GetInt("Objective0") == 0 ? false : true;
+            ObjectiveManager.Instance.GetCurrentObjectives().objectives[0].isComplete = PlayerPrefs.GetInt("Objective0") != 0;
         }
         if (PlayerPrefs.HasKey("Objective0Done"))
         {
@@ -325,7 +325,7 @@ public static class SaveLoadManager
         }
         if (PlayerPrefs.HasKey("Objective1"))
         {
-            ObjectiveManager.Instance.GetCurrentObjectives().objectives[1].isComplete = PlayerPrefs.GetInt("Objective1") == 0 ? false : true;
+            ObjectiveManager.Instance.GetCurrentObjectives().objectives[1].isComplete = PlayerPrefs.GetInt("Objective1") != 0;
         }
         if (PlayerPrefs.HasKey("Objective1Done"))
         {
@@ -333,7 +333,7 @@ public static class SaveLoadManager
         }
         if (PlayerPrefs.HasKey("Objective2"))
         {
-            ObjectiveManager.Instance.GetCurrentObjectives().objectives[2].isComplete = PlayerPrefs.GetInt("Objective2") == 0 ? false : true;
+            ObjectiveManager.Instance.GetCurrentObjectives().objectives[2].isComplete = PlayerPrefs.GetInt("Objective2") != 0;
         }
         if (PlayerPrefs.HasKey("Objective2Done"))
         {

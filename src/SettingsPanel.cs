@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class SettingsPanel : MonoBehaviour 
 {
@@ -18,8 +17,6 @@ public class SettingsPanel : MonoBehaviour
 			close.atlas = blueAtlas;
 		}
 	}
-	
-	static Dictionary<string, int> ct;
 
     /// <summary>
     /// buttonName is the clicked child's object name, sent by SubSettingButton. Unknown names are

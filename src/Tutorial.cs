@@ -174,7 +174,7 @@ public class Tutorial{
 	private void handleCategory(){
 		if (MainGameController.Instance.IsActiveState( HelperClasses.MainGameManagerStates.Shop))
 		{
-			CategoryItem[] categories = GameObject.FindObjectsOfType<CategoryItem>() as CategoryItem[];
+			CategoryItem[] categories = GameObject.FindObjectsOfType<CategoryItem>();
 			
 			foreach (CategoryItem category in categories)
 			{
