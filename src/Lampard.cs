@@ -79,8 +79,8 @@ public class Lampard : Special {
 		State move_ = new Move();
 		move_.SetOwner (this);
 		
-		State frank_ = new Hit();
-		frank_.SetOwner (this);
+		State hit_ = new Hit();
+		hit_.SetOwner (this);
 		
 		State shot_ = new Shot();
 		shot_.SetOwner (this);
@@ -92,11 +92,11 @@ public class Lampard : Special {
 		
 		create_.AddTransition (move_, moveCommand);
 		
-		move_.AddTransition(frank_, hitCommand);
+		move_.AddTransition(hit_, hitCommand);
 		move_.AddTransition(destroy_, destroyCommand);
 		
-		frank_.AddTransition(shot_, shotCommand);
-		frank_.AddTransition(destroy_, destroyCommand);
+		hit_.AddTransition(shot_, shotCommand);
+		hit_.AddTransition(destroy_, destroyCommand);
 		
 		shot_.AddTransition(destroy_, destroyCommand);
 		
@@ -106,7 +106,7 @@ public class Lampard : Special {
 		m_stateMachine.AddState(idle_);
 		m_stateMachine.AddState(create_);
 		m_stateMachine.AddState(move_);
-		m_stateMachine.AddState(frank_);
+		m_stateMachine.AddState(hit_);
 		m_stateMachine.AddState(shot_);
 		m_stateMachine.AddState(destroy_);
 		

@@ -140,10 +140,10 @@ public class MiroslavKlose : Special
             startTime = Time.time;
             miro.ball.PushEvent("SPECIAL_COMMAND");
             miro.ball.ActiveSpecial = miro;
-            var _thisPool = PoolManager.Instance.GetObject("HIT_SMOKE");
-            _thisPool.transform.position = miro.transform.position;
-            _thisPool.SetActive(true);
-            _thisPool.GetComponent<tk2dSpriteAnimator>().Play("Hit2");
+            var hitSmoke = PoolManager.Instance.GetObject("HIT_SMOKE");
+            hitSmoke.transform.position = miro.transform.position;
+            hitSmoke.SetActive(true);
+            hitSmoke.GetComponent<tk2dSpriteAnimator>().Play("Hit2");
 
             // Flips child 0 on and off.
             miro.transform.GetChild(0).gameObject.SetActive(!miro.transform.GetChild(0).gameObject.activeInHierarchy);
@@ -182,10 +182,10 @@ public class MiroslavKlose : Special
         }
         public override void Exit()
         {
-            var _thisPool = PoolManager.Instance.GetObject("HIT_SMOKE");
-            _thisPool.transform.position = miro.transform.position;
-            _thisPool.SetActive(true);
-            _thisPool.GetComponent<tk2dSpriteAnimator>().Play("Hit2");
+            var hitSmoke = PoolManager.Instance.GetObject("HIT_SMOKE");
+            hitSmoke.transform.position = miro.transform.position;
+            hitSmoke.SetActive(true);
+            hitSmoke.GetComponent<tk2dSpriteAnimator>().Play("Hit2");
             base.Exit();
         }
     }

@@ -300,16 +300,16 @@ public class MotorFan : Special
         {
             base.Exit();
             motorFan.motorBarManager.ShowMotorFanBar(false);
-            var _thisPool = PoolManager.Instance.GetObject("HIT_SMOKE");
-            _thisPool.transform.position = motorFan.transform.position;
-            _thisPool.SetActive(true);
-            _thisPool.GetComponent<tk2dSpriteAnimator>().Play("Hit2");
+            var hitSmoke = PoolManager.Instance.GetObject("HIT_SMOKE");
+            hitSmoke.transform.position = motorFan.transform.position;
+            hitSmoke.SetActive(true);
+            hitSmoke.GetComponent<tk2dSpriteAnimator>().Play("Hit2");
         }
         private float calculateSpeed()
         {
             // Bands by distance below the target, for example target 0.8: above 0.8 or below 0.38
             // fails, 0.38 to 0.58 low, 0.58 to 0.7 medium, 0.7 to 0.8 high.
-            if (motorFan.currentAmount > motorFan.chosenPerfectStart + 0.0f || motorFan.currentAmount < motorFan.chosenPerfectStart - 0.42f)
+            if (motorFan.currentAmount > motorFan.chosenPerfectStart || motorFan.currentAmount < motorFan.chosenPerfectStart - 0.42f)
             {
                 return motorFan.failSpeedBonus;
             }

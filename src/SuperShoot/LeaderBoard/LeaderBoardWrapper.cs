@@ -233,21 +233,21 @@ namespace SuperShoot.LeaderBoard
 
         private T DictionaryToObject<T>(IDictionary<string, object> dict) where T : new()
         {
-            var type = new T();
-            var properties = type.GetType().GetProperties();
+            var obj = new T();
+            var properties = obj.GetType().GetProperties();
             foreach (var property in properties)
             {
                 if (!dict.Any(x => x.Key.Equals(property.Name, StringComparison.OrdinalIgnoreCase)))
                     continue;
                 var item = dict.First(x => x.Key.Equals(property.Name, StringComparison.OrdinalIgnoreCase));
-                Type tProperty = type.GetType().GetProperty(property.Name).PropertyType;
+                Type tProperty = obj.GetType().GetProperty(property.Name).PropertyType;
                 Type TNull = Nullable.GetUnderlyingType(tProperty);
                 Type t = TNull == null ? tProperty : TNull;
 
                 object safeValue = Convert.ChangeType(item.Value, t);
-                type.GetType().GetProperty(property.Name).SetValue(type, safeValue, null);
+                obj.GetType().GetProperty(property.Name).SetValue(obj, safeValue, null);
             }
-            return type;
+            return obj;
         }
         private string GetURLFor(string subURL)
         {
