@@ -14,8 +14,8 @@ public class DefenderTextureManager : MonoBehaviour {
 	/// </summary>
 	public void SetTextures()
 	{
-		// Version 0 loads the "_P" variants and any other version loads "_E".
-		string version = ((int)GetComponent<MainGameController>().currentGameVersion == 0 ? "_P": "_E");
+		// Perspolis loads the "_P" variants and any other version loads "_E".
+		string version = (GetComponent<MainGameController>().currentGameVersion == HelperClasses.GameVersions.Perspolis ? "_P": "_E");
 		
 		// Cleared first so a second call reloads textures for a version that has changed.
 		ALternateUVTextures.DefTextures.Clear();
@@ -46,12 +46,12 @@ public class DefenderTextureManager : MonoBehaviour {
 		
 		
 		
-			if(!ALternateUVTextures.DefTextures.ContainsKey("player".ToString()))
+			if(!ALternateUVTextures.DefTextures.ContainsKey("player"))
 			{
 				
 			 ALternateUVTextures.DefTextures.Add("player", Resources.Load("player" + version, typeof(Texture2D)) as Texture2D);	
 			}
-			if(!ALternateUVTextures.DefTextures.ContainsKey("Stadium".ToString()))
+			if(!ALternateUVTextures.DefTextures.ContainsKey("Stadium"))
 			{
 				
 			 ALternateUVTextures.DefTextures.Add("Stadium", Resources.Load("Stadium" + version, typeof(Texture2D)) as Texture2D);	

@@ -36,9 +36,9 @@ public class FlyingGem : Defender
 		base.Start();
 		
 	
-		// The sprite colour follows the game version and uses the same 0 check as the texture
-		// suffix.
-		if((int)MainGameController.Instance.currentGameVersion == 0) //he gets red soccerball
+		// The sprite colour follows the game version, with the same Perspolis check as the
+		// texture suffix.
+		if(MainGameController.Instance.currentGameVersion == HelperClasses.GameVersions.Perspolis) //he gets red soccerball
 		gameObject.GetComponent<tk2dSpriteAnimator>().Play("FlyRed");
 		else
 		gameObject.GetComponent<tk2dSpriteAnimator>().Play("FlyBlue");

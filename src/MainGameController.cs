@@ -422,7 +422,7 @@ public class MainGameController : BaseBrain
 			{
 				mgc.player_.BestDistance = mgc.player_.CurrentRunDistanceTravelled;
 				GameObject.FindWithTag("UIMANAGER").GetComponent<UIManager>().LeaderBoardPanel.GetComponent<RankingView>().SubmitScoreInGame();
-				SaveLoadManager.SaveKeyWithString ("newHighScore", true);
+				SaveLoadManager.SaveKeyWithString (RankingView.KEY_NEW_HIGH_SCORE, true);
 			}
 			GameObject.FindWithTag("ENDGAMESCREEN").GetComponent<EndLevelScreen> ().enabled = true;
 			GameObject.FindWithTag("ENDGAMESCREEN").GetComponent<EndLevelScreen> ().ShowEndLevelResults();
