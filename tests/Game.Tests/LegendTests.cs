@@ -39,7 +39,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheStrikerForAGemScoresWithoutTapsAndEachGoalMovesTheBackgroundOn()
 		{
-			using (var run = new HostRun("int\tGV\t0\nint\tCHM\t3\n"))
+			using (var run = new HostRun("int\tGV\t0\nint\tCHM\t3\n", 1))
 			{
 				var heard = HostRun.Listen("Striker", "BeatKeeper");
 				run.Run("wait 1", "click Play", "wait 1", "tap");

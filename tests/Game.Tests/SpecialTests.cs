@@ -87,6 +87,30 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>
+		/// A second Lampard sent out while the first one shoots plays its own clip: the first one's
+		/// shot still ends and the ball is handed back.
+		/// </summary>
+		[Fact]
+		public void ALampardSentOutWhileAnotherShootsLeavesThatShotToEnd()
+		{
+			using (var run = new HostRun(Upgraded))
+			{
+				var first = Meet(run, "Lampard");
+				run.Run("wait 0.1");
+				for (int i = 0; i < 300 && Time.timeScale < 1; i++) run.Run("wait 0.1");
+				var second = PoolManager.Instance.GetObject("Lampard").GetComponent<Special>();
+				Assert.NotSame(first, second);
+				second.gameObject.SetActive(true);
+				second.spawner = first.spawner;
+				second.InitStateMachine();
+				second.PushEvent("CREATE_COMMAND");
+				run.Run("wait 2");
+				Assert.Null(GameHost.Find("Ball").GetComponent<BallMovement>().ActiveSpecial);
+				Assert.DoesNotContain("ball: SpecialControlled", run.Host.Run("show"));
+			}
+		}
+
 		/// <summary>Level 0 is a kite met before any upgrade: it hands the ball back too.</summary>
 		[Fact]
 		public void AHigherUpgradeLevelGivesTheBallMoreSpeed()

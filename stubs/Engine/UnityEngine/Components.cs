@@ -113,6 +113,7 @@ namespace UnityEngine
 		public float length { get { return clip.length; } }
 		public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
 		public float normalizedSpeed { get { return length > 0 ? speed / length : 0; } set { speed = value * length; } }
+		internal AnimationState Copy() { return (AnimationState)MemberwiseClone(); }
 	}
 
 	public class Animation : Behaviour

@@ -224,7 +224,7 @@ namespace UnityEngine
 					{
 						var copy = (IList)Activator.CreateInstance(f.FieldType);
 						foreach (var item in list)
-							copy.Add(item is Object io && map.TryGetValue(io, out var m) ? m : item);
+							copy.Add(item is Object io && map.TryGetValue(io, out var m) ? m : item is AnimationState state ? state.Copy() : item);
 						f.SetValue(target, copy);
 					}
 					else if (value is Array array && !f.FieldType.GetElementType().IsValueType)
